@@ -320,7 +320,7 @@ namespace Workflow11.Designer.Designer
             xmlStringBuilder.Append("<WorkFlow11");
 
             xmlStringBuilder.Append(" UniqueID=\"" + this.UniqueID + "\"");
-            xmlStringBuilder.Append(" Name=\"" + this.Name + "\">");
+            xmlStringBuilder.Append(" Name=\"" + this.txtWF11Name.Text + "\">");
             xmlStringBuilder.Append(Environment.NewLine);
             xmlStringBuilder.Append("    <WF11Elements>");
             for (int i = 0; i < WF11Elements.Count; i++)
@@ -354,6 +354,7 @@ namespace Workflow11.Designer.Designer
             // A missing attribute throws here.
             this.txtWF11Name.Text = xe.Attribute(XName.Get("Name")).Value;
             this.UniqueID = xe.Attribute(XName.Get("UniqueID")).Value;
+            this.txtWF11UniqueID.Text = this.UniqueID;
 
             string strLeft = string.Empty;
             string strTop = string.Empty;
@@ -1114,7 +1115,8 @@ namespace Workflow11.Designer.Designer
             if (((WF11Line)wf11Line).wf11Shape.BeginWF11Element != null)
             {
                 ((WF11Line)wf11Line).wf11Shape.BeginWF11ElementHotspot = ((IWF11Element)((WF11Line)wf11Line).wf11Shape.BeginWF11Element).GetNearHotspot(((WF11Line)wf11Line).GetBegin());
-                ((IWF11Element)((WF11Line)wf11Line).wf11Shape.BeginWF11Element).BeginWF11LinesAdd(((WF11Line)wf11Line).wf11Shape.WF11Line);
+                if (!((IWF11Element)((WF11Line)wf11Line).wf11Shape.BeginWF11Element).BeginWF11LinesAdd(((WF11Line)wf11Line).wf11Shape.WF11Line))
+                    ((WF11Line)wf11Line).wf11Shape.BeginWF11Element = null;
             }
 
             System.Diagnostics.Debug.WriteLine(this.GetWF11ElementByPoint(((WF11Line)wf11Line).GetEnd()));
@@ -1124,7 +1126,8 @@ namespace Workflow11.Designer.Designer
             if (((WF11Line)wf11Line).wf11Shape.EndWF11Element != null)
             {
                 ((WF11Line)wf11Line).wf11Shape.EndWF11ElementHotspot = ((IWF11Element)((WF11Line)wf11Line).wf11Shape.EndWF11Element).GetNearHotspot(((WF11Line)wf11Line).GetEnd());
-                ((IWF11Element)((WF11Line)wf11Line).wf11Shape.EndWF11Element).EndWF11LinesAdd(((WF11Line)wf11Line).wf11Shape.WF11Line);
+                if (!((IWF11Element)((WF11Line)wf11Line).wf11Shape.EndWF11Element).EndWF11LinesAdd(((WF11Line)wf11Line).wf11Shape.WF11Line))
+                    ((WF11Line)wf11Line).wf11Shape.EndWF11Element = null;
             }
         }
 
@@ -1179,7 +1182,7 @@ namespace Workflow11.Designer.Designer
         private void ShowWF11ElementName(UIElement wf11Element)
         {
             if (wf11Element == null)
-                this.txtbWF11ElementName.Text = string.Format("Workflow11:{0}", this.Name);
+                this.txtbWF11ElementName.Text = string.Format("Workflow11:{0}", this.txtWF11Name.Text);
             else
                 this.txtbWF11ElementName.Text = string.Format("{0}:{1}", ((IWF11Element)wf11Element).WF11Type, ((IWF11Element)wf11Element).Title);
         }

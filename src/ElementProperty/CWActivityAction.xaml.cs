@@ -15,9 +15,10 @@ namespace Workflow11.Designer.ElementProperty
     {
         WF11Activity _wf11Activity;
         /// <summary>
-        /// True means the contactor rows are neither checked nor saved on OK. An Add or Insert
-        /// click, or closing a row's drop-down with an item selected, sets it false. Clearing the
-        /// only remaining row sets it back to true.
+        /// True means the contactor rows show no contactor: they are not checked on OK, and the
+        /// activity keeps none. Stored contactors, an Add or Insert click, or closing a row's
+        /// drop-down with an item selected, set it false. Clearing the only remaining row sets it
+        /// back to true.
         /// </summary>
         bool IsNoContactor = true;
         readonly string _ParamName = "Procedure";
@@ -33,10 +34,9 @@ namespace Workflow11.Designer.ElementProperty
 
         WF11ActivityProcedure _wf11ActivityProcedure = null;
         /// <summary>
-        /// Working copy of the step's procedure list. The activity's own list is replaced only in
-        /// SaveProcedure, so Cancel leaves which procedures belong to the step unchanged. The
-        /// procedure and parameter objects themselves are shared, though, so name and parameter
-        /// edits are written straight into them as they happen.
+        /// Working copy of the step's procedure list, holding copies of its procedures and their
+        /// parameters. The activity's own list is replaced only in SaveProcedure, so Cancel leaves
+        /// the step's procedures, names and parameters unchanged.
         /// </summary>
         ObservableCollection<WF11ActivityProcedure> _wf11ActivityProcedures = new ObservableCollection<WF11ActivityProcedure>();
         /// <summary>
@@ -70,6 +70,7 @@ namespace Workflow11.Designer.ElementProperty
                 else
                 {
                     BindContactor();
+                    IsNoContactor = false;
                 }
 
                 if (_wf11Activity.ActivityProcedures.Count != 0)
@@ -79,8 +80,11 @@ namespace Workflow11.Designer.ElementProperty
                         // The loop leaves _wf11ActivityProcedure on the last entry, matching the
                         // selection of the last list item below. With no procedures it stays null,
                         // and the parameter buttons do nothing until a procedure is added.
-                        _wf11ActivityProcedures.Add(_wf11Activity.ActivityProcedures[i]);
-                        _wf11ActivityProcedure = _wf11ActivityProcedures[i];
+                        _wf11ActivityProcedure = new WF11ActivityProcedure();
+                        _wf11ActivityProcedure.ProcName = _wf11Activity.ActivityProcedures[i].ProcName;
+                        foreach (ProcedureParem procdureParam in _wf11Activity.ActivityProcedures[i].ProcedureParams)
+                            _wf11ActivityProcedure.ProcedureParams.Add(new ProcedureParem { ParamName = procdureParam.ParamName, ParamValueType = procdureParam.ParamValueType, ParamValue = procdureParam.ParamValue });
+                        _wf11ActivityProcedures.Add(_wf11ActivityProcedure);
                     }
                 }
                 lstProcedures.ItemsSource = _wf11ActivityProcedures;
@@ -202,8 +206,10 @@ namespace Workflow11.Designer.ElementProperty
                 cboContactor.SelectedItem = wf11ActivityContactor.Contactor;
                 // KeyValuePair is a struct, so a newly built pair with the same key and value
                 // matches the existing item by value equality. The stored Activity key is used to
-                // look up its display value.
-                cboActivity.SelectedItem = new KeyValuePair<string, string>(wf11ActivityContactor.Activity, _wf11Activity.FollowWF11Activitys[wf11ActivityContactor.Activity]);
+                // look up its display value; a stored step that no longer follows this one shows
+                // as no selection.
+                if (_wf11Activity.FollowWF11Activitys.ContainsKey(wf11ActivityContactor.Activity))
+                    cboActivity.SelectedItem = new KeyValuePair<string, string>(wf11ActivityContactor.Activity, _wf11Activity.FollowWF11Activitys[wf11ActivityContactor.Activity]);
                 chkMulti.IsChecked = wf11ActivityContactor.Multi;
             }
             spnlContactors.Children.Add(cboContactor);
@@ -606,7 +612,8 @@ namespace Workflow11.Designer.ElementProperty
                 else
                 {
                     // With nothing left to select, SelectionChanged will not clear the editor, so
-                    // it is cleared here.
+                    // it is cleared here, and the deleted procedure is no longer edited.
+                    _wf11ActivityProcedure = null;
                     txtProcName.Text = string.Empty;
                     spnlProcedureParams.Children.Clear();
                 }
@@ -779,14 +786,16 @@ namespace Workflow11.Designer.ElementProperty
         #region 确认与取消
 
         /// <summary>
-        /// OK handles four cases: nothing to check, contactors only, procedures only, or both.
+        /// OK handles four cases: nothing to check, contactors only, procedures only, or both. The
+        /// activity keeps what the dialog shows, deletions included.
         /// </summary>
         private void OKButton_Click(object sender, RoutedEventArgs e)
         {
-            // Nothing entered: the dialog closes without writing, and the activity keeps whatever
-            // contactors and procedures it had.
+            // Nothing shown: the activity keeps no contactors and no procedures.
             if (IsNoContactor && _wf11ActivityProcedures.Count == 0)
             {
+                _wf11Activity.ActivityContactors.Clear();
+                _wf11Activity.ActivityProcedures.Clear();
                 this.DialogResult = true;
                 return;
             }
@@ -802,8 +811,9 @@ namespace Workflow11.Designer.ElementProperty
                 if (checkFlag)
                 {
                     if (!IsNoContactor) SaveContactor();
-                    // With an empty procedure list the activity's procedure list is not replaced.
-                    if (_wf11ActivityProcedures.Count > 0) SaveProcedure();
+                    else _wf11Activity.ActivityContactors.Clear();
+                    // An empty procedure list replaces the activity's list too.
+                    SaveProcedure();
                     this.DialogResult = true;
                 }
             }

@@ -9,6 +9,7 @@ using System.Windows.Media.Animation;
 using System.Collections.ObjectModel;
 using Workflow11.Designer.Elements;
 using Workflow11.Designer.SelectDialog;
+using Workflow11.Designer.Utils;
 
 namespace Workflow11.Designer.ElementProperty
 {
@@ -94,10 +95,16 @@ namespace Workflow11.Designer.ElementProperty
             if (_wf11Activity.ActivityApprovers.Count > 0)
             {
                 // Approvers are shown sorted by order, which the insert and gap logic below relies
-                // on.
+                // on. The dialog edits copies, so Cancel leaves the step's own approvers as they
+                // were; OK puts the copies in their place.
                 foreach (WF11ActivityApprover wf11ActivityApprover in _wf11Activity.ActivityApprovers.OrderBy(s => s.order))
                 {
-                    _wf11ActivityApprovers.Add(wf11ActivityApprover);
+                    WF11ActivityApprover copy = new WF11ActivityApprover();
+                    XmlUtils.XMLToModel(XmlUtils.ModelToXML(wf11ActivityApprover), copy);
+                    // ModelToXML reads the shown title, so a defaulted 审批人{order} is made unset
+                    // again and keeps following the order.
+                    if (copy.approver_title == string.Format("审批人{0}", copy.order)) copy.approver_title = null;
+                    _wf11ActivityApprovers.Add(copy);
                 }
             }
 
@@ -278,7 +285,9 @@ namespace Workflow11.Designer.ElementProperty
 
 
             //3-接收人指定角色的办理人定义-BEGIN-
-            if (!string.IsNullOrEmpty(wf11ActivityApprover.emprole_order))
+            // A stored step that no longer follows this one (its line or step was deleted) shows as
+            // no selection.
+            if (!string.IsNullOrEmpty(wf11ActivityApprover.emprole_order) && _wf11Activity.FollowWF11Activitys.ContainsKey(wf11ActivityApprover.emprole_order))
             {
                 // A new KeyValuePair is used as the selection; struct equality matches it to the
                 // source item with the same key and value.
@@ -805,7 +814,7 @@ namespace Workflow11.Designer.ElementProperty
         private void SetDeptroleDeptOrder(int deptroleDeptType, WF11ActivityApprover wf11ActivityApprover)
         {
             // All department inputs are cleared first so values from the previously shown approver
-            // do not remain.
+            // do not remain. A stored step that no longer follows this one shows as no selection.
             txtDeptroleDeptDirect.Text = string.Empty;
             cboDeptroleDeptOrder1.SelectedIndex = -1;
             cboDeptroleDeptOrder2.SelectedIndex = -1;
@@ -815,7 +824,7 @@ namespace Workflow11.Designer.ElementProperty
                     txtDeptroleDeptDirect.Text = wf11ActivityApprover.deptrole_dept_direct;
                     break;
                 case 2:
-                    if (!string.IsNullOrEmpty(wf11ActivityApprover.deptrole_dept_order))
+                    if (!string.IsNullOrEmpty(wf11ActivityApprover.deptrole_dept_order) && _wf11Activity.FollowWF11Activitys.ContainsKey(wf11ActivityApprover.deptrole_dept_order))
                     {
                         cboDeptroleDeptOrder1.SelectedItem = new KeyValuePair<string, string>(wf11ActivityApprover.deptrole_dept_order, _wf11Activity.FollowWF11Activitys[wf11ActivityApprover.deptrole_dept_order]);
                     }
@@ -825,7 +834,7 @@ namespace Workflow11.Designer.ElementProperty
                     }
                     break;
                 case 3:
-                    if (!string.IsNullOrEmpty(wf11ActivityApprover.deptrole_dept_order))
+                    if (!string.IsNullOrEmpty(wf11ActivityApprover.deptrole_dept_order) && _wf11Activity.FollowWF11Activitys.ContainsKey(wf11ActivityApprover.deptrole_dept_order))
                     {
                         cboDeptroleDeptOrder2.SelectedItem = new KeyValuePair<string, string>(wf11ActivityApprover.deptrole_dept_order, _wf11Activity.FollowWF11Activitys[wf11ActivityApprover.deptrole_dept_order]);
                     }

@@ -76,11 +76,11 @@ namespace Workflow11.Designer.ElementProperty
 
             //真的转向
             cboActivityForTrue.ItemsSource = _wf11Condition.FollowWF11Activitys;
-            if (!String.IsNullOrEmpty(_wf11Condition.ConditionProperty.ActivityForTrue))
+            if (!String.IsNullOrEmpty(_wf11Condition.ConditionProperty.ActivityForTrue) && _wf11Condition.FollowWF11Activitys.ContainsKey(_wf11Condition.ConditionProperty.ActivityForTrue))
             {
                 // Selection works by value: a new KeyValuePair equals the listed item when both
-                // Key and Value match. The stored key must still be a key of FollowWF11Activitys
-                // for the lookup.
+                // Key and Value match. A stored key no longer in FollowWF11Activitys leaves
+                // nothing selected.
                 cboActivityForTrue.SelectedItem = new KeyValuePair<string, string>(_wf11Condition.ConditionProperty.ActivityForTrue, _wf11Condition.FollowWF11Activitys[_wf11Condition.ConditionProperty.ActivityForTrue]);
             }
             else
@@ -92,7 +92,7 @@ namespace Workflow11.Designer.ElementProperty
 
             //假的转向
             cboActivityForFalse.ItemsSource = _wf11Condition.FollowWF11Activitys;
-            if (!String.IsNullOrEmpty(_wf11Condition.ConditionProperty.ActivityForFalse))
+            if (!String.IsNullOrEmpty(_wf11Condition.ConditionProperty.ActivityForFalse) && _wf11Condition.FollowWF11Activitys.ContainsKey(_wf11Condition.ConditionProperty.ActivityForFalse))
             {
                 cboActivityForFalse.SelectedItem = new KeyValuePair<string, string>(_wf11Condition.ConditionProperty.ActivityForFalse, _wf11Condition.FollowWF11Activitys[_wf11Condition.ConditionProperty.ActivityForFalse]);
             }

@@ -75,7 +75,7 @@ namespace Workflow11.Designer.Elements
         {
             // Only connectors leaving this step whose far end is an activity are listed;
             // conditions and finish steps are skipped. Two outgoing lines to the same activity
-            // would make Add throw on the duplicate key.
+            // list it once.
             get
             {
                 Dictionary<string, string> elements = new Dictionary<string, string>();
@@ -87,7 +87,7 @@ namespace Workflow11.Designer.Elements
                         switch ((element as IWF11Element).WF11Type)
                         {
                             case WF11ElementType.WF11Activity:
-                                elements.Add(((element as WF11Activity).UniqueID), ((element as WF11Activity).Title));
+                                elements[(element as WF11Activity).UniqueID] = (element as WF11Activity).Title;
                                 break;
                             case WF11ElementType.WF11Condition:
                                 break;
@@ -536,8 +536,7 @@ namespace Workflow11.Designer.Elements
 
 
         /// <summary>
-        /// Title is written without XML escaping, so quotes or angle brackets in a title make the
-        /// output invalid.
+        /// Title is written XML-escaped, so quotes or angle brackets in a title stay valid.
         /// </summary>
         public string ToXmlString()
         {
@@ -545,7 +544,7 @@ namespace Workflow11.Designer.Elements
             xmlString.Append("        <WF11Element ");
 
             xmlString.Append(" UniqueID=\"" + UniqueID + "\"");
-            xmlString.Append(" Title=\"" + Title + "\"");
+            xmlString.Append(" " + new System.Xml.Linq.XAttribute("Title", Title));
             xmlString.Append(" WF11ElementType=\"" + this.WF11Type + "\"");
             xmlString.Append(" Left=\"" + Location.X + "\"");
             xmlString.Append(" Top=\"" + Location.Y + "\"");
@@ -632,7 +631,7 @@ namespace Workflow11.Designer.Elements
                         }
                         else
                         {
-                            if ((BeginWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Normal || ((BeginWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Normal || ((BeginWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
+                            if ((BeginWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Focus || ((BeginWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Focus || ((BeginWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
                             {
                                 Container.NeedMoveUnFocusWF11LineAdd(BeginWF11Lines[i]);
                             }
@@ -652,7 +651,7 @@ namespace Workflow11.Designer.Elements
                         }
                         else
                         {
-                            if ((EndWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Normal || ((EndWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Normal || ((EndWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
+                            if ((EndWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Focus || ((EndWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Focus || ((EndWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
                             {
                                 Container.NeedMoveUnFocusWF11LineAdd(EndWF11Lines[i]);
                             }
@@ -706,7 +705,7 @@ namespace Workflow11.Designer.Elements
                         }
                         else
                         {
-                            if ((BeginWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Normal || ((BeginWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Normal || ((BeginWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
+                            if ((BeginWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Focus || ((BeginWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Focus || ((BeginWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
                             {
                                 Container.NeedMoveUnFocusWF11LineAdd(BeginWF11Lines[i]);
                             }
@@ -726,7 +725,7 @@ namespace Workflow11.Designer.Elements
                         }
                         else
                         {
-                            if ((EndWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Normal || ((EndWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Normal || ((EndWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
+                            if ((EndWF11Lines[i] as IWF11Element).WF11State != WF11ElementState.Focus || ((EndWF11Lines[i] as WF11Line).BeginWF11Element as IWF11Element).WF11State != WF11ElementState.Focus || ((EndWF11Lines[i] as WF11Line).EndWF11Element as IWF11Element).WF11State != WF11ElementState.Focus)
                             {
                                 Container.NeedMoveUnFocusWF11LineAdd(EndWF11Lines[i]);
                             }

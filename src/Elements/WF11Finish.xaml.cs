@@ -482,7 +482,7 @@ namespace Workflow11.Designer.Elements
             outString.Append("        <WF11Element ");
 
             outString.Append(" UniqueID=\"" + UniqueID + "\"");
-            outString.Append(" Title=\"" + Title + "\"");
+            outString.Append(" " + new System.Xml.Linq.XAttribute("Title", Title));
             outString.Append(" WF11ElementType=\"" + WF11Type + "\"");
             outString.Append(" Left=\"" + Location.X + "\"");
             outString.Append(" Top=\"" + Location.Y + "\"");

@@ -87,7 +87,7 @@ namespace Workflow11.Designer.SelectDialog
         protected void PagerControl_Click(object sender, RoutedEventArgs e)
         {
             var btn = e.OriginalSource as Button;
-            // Prev and next move by one page; only going below zero is clamped afterwards.
+            // Prev and next move by one page; both ends are clamped afterwards.
             if (btn.Content.ToString() == "前一个") _skip -= _pageSize;
             else if (btn.Content.ToString() == "后一个") _skip += _pageSize;
             else
@@ -96,7 +96,9 @@ namespace Workflow11.Designer.SelectDialog
                 int.TryParse(btn.Content.ToString(), out _skip);
                 _skip = (_skip * _pageSize) - _pageSize;
             }
-            // Keeps the first page the lower bound when "前一个" is clicked on page 1.
+            // Keeps the last page the upper bound when "后一个" is clicked on it, and the first
+            // page the lower bound when "前一个" is clicked on page 1.
+            if (_skip >= lstRole.Count) _skip -= _pageSize;
             if (_skip < 0) _skip = 0;
             this.grdRole.ItemsSource = lstRole.Skip(_skip).Take(_pageSize);
         }

@@ -118,8 +118,10 @@ namespace Workflow11.Designer.SelectDialog
                 // roles; a label that fails to parse leaves 0 and goes negative.
                 _skip = _skip * _pageSize - _pageSize;
             }
-            // Clamps "previous" on the first page and a failed parse back to the first page;
-            // "next" has no upper clamp, so past the end the grid shows an empty page.
+            // "next" on the last page steps back onto it; "previous" on the first page and a
+            // failed parse are clamped back to the first page.
+            if (_skip >= lstRole.Count)
+                _skip -= _pageSize;
             if (_skip < 0)
                 _skip = 0;
             grdRole.ItemsSource = lstRole.Skip<WF11Role>(_skip).Take<WF11Role>(_pageSize);

@@ -167,6 +167,9 @@ namespace Workflow11.Designer.SelectDialog
 
                 _skip = (_skip * _pageSize) - _pageSize;
             }
+            // 后一个 on the last page steps back onto it.
+            if (_skip >= lstEmployee.Count)
+                _skip -= _pageSize;
             if (_skip < 0)
                 _skip = 0;
 

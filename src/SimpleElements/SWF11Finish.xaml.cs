@@ -7,7 +7,7 @@ using System.Windows.Media.Animation;
 
 namespace Workflow11.Designer.SimpleElements
 {
-    public partial class SWF11Finish : UserControl,Elements.ISWF11Element
+    public partial class SWF11Finish : UserControl,ISWF11Element
     {
         /// <summary>
         /// Toolbox item for the finish step. A drag that ends inside the design canvas asks the

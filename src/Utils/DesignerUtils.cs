@@ -19,12 +19,14 @@ namespace Workflow11.Designer.Utils
             // an empty source gives 1. The source is sorted in place.
             if (arySource.Length == 0) return 1;
             BubbleSorter.Sort<int>(arySource, delegate(int n1, int n2) { return n1 < n2; });
+            int no = 1;
             for (int i = 0; i < arySource.Length; i++)
             {
-                // Duplicates or values of 0 or below end the scan early, e.g. {1,1,2} gives 2.
-                if (arySource[i] != i + 1) return i + 1;
+                // Ascending, so each match moves past a used number; duplicates and values of 0 or
+                // below are skipped, e.g. {1,1,2} gives 3.
+                if (arySource[i] == no) no++;
             }
-            return arySource.Length + 1;
+            return no;
         }
 
         /// <summary>
@@ -37,11 +39,12 @@ namespace Workflow11.Designer.Utils
             if (list.Count == 0) return 1;
             // Same rule as the array overload; the list is reordered in place.
             BubbleSorter.Sort<int>(list, delegate(int n1, int n2) { return n1 < n2; });
+            int no = 1;
             for (int i = 0; i < list.Count; i++)
             {
-                if (list[i] != i + 1) return i + 1;
+                if (list[i] == no) no++;
             }
-            return list.Count + 1;
+            return no;
         }
     }
 }

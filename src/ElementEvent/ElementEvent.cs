@@ -1,0 +1,4 @@
+namespace Workflow11.Designer.ElementEvent
+{
+    // Imported by ShapeFinish; holds no types yet.
+}
