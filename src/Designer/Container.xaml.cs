@@ -1241,8 +1241,8 @@ namespace Workflow11.Designer.Designer
         {
             ShowContainerCover();
             txtXml.Text = this.ToXmlString();
-            // The side text box gets a single-line copy, with CRLF pairs removed.
-            txtWF11ExportXml.Text = txtXml.Text.Replace("\r\n",string.Empty);
+            // The side text box gets a single-line copy, with line breaks removed.
+            txtWF11ExportXml.Text = txtXml.Text.Replace(Environment.NewLine,string.Empty);
             btnImport.Visibility = Visibility.Collapsed;
             XmlContainer.Visibility = Visibility.Visible;
         }
@@ -1607,7 +1607,7 @@ namespace Workflow11.Designer.Designer
             CleareContainer();
             this.XmlContainer.Visibility = Visibility.Collapsed;
             LoadFromXmlString(txtXml.Text);
-            txtWF11ImportXml.Text = txtXml.Text.Replace("\r\n", string.Empty);
+            txtWF11ImportXml.Text = txtXml.Text.Replace(Environment.NewLine, string.Empty);
             CloseContainerCover();
             ShowWF11ElementProperty();
         }

@@ -384,13 +384,13 @@ namespace Workflow11.Designer.ElementShape
             p1.X = Canvas.GetLeft(ellipseBegin) + ellipseBegin.Width / 2;
             p1.Y = Canvas.GetTop(ellipseBegin) + ellipseBegin.Height / 2;
                 // In a straight line a bend may have merged into an end, so the bends are read
-                // from the outer segment ends instead of lineCenter.
+                // from the inner ends of the outer segments instead of lineCenter.
                 if (IsStraightLine())
                 {
                     p2.X = lineLeft.X2;
                     p2.Y = lineLeft.Y2;
-                    p3.X = lineRight.X2;
-                    p3.Y = lineRight.Y2;
+                    p3.X = lineRight.X1;
+                    p3.Y = lineRight.Y1;
                 }
                 else
                 {

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text;
 using System.Windows;
 using System.Windows.Controls;
@@ -390,8 +389,8 @@ namespace Workflow11.Designer.Elements
                     strLeft.Append(",");
                     strTop.Append(",");
                 }
-                strLeft.Append(points[i].X.ToString(CultureInfo.InvariantCulture));
-                strTop.Append(points[i].Y.ToString(CultureInfo.InvariantCulture));
+                strLeft.Append(points[i].X);
+                strTop.Append(points[i].Y);
             }
 
             StringBuilder outString = new StringBuilder();

@@ -16,7 +16,6 @@ namespace XamlGenerator
         const string XamlNs = "http://schemas.microsoft.com/winfx/2006/xaml";
         const string PresentationNs = "http://schemas.microsoft.com/winfx/2006/xaml/presentation";
         const string SdkNs = "http://schemas.microsoft.com/winfx/2006/xaml/presentation/sdk";
-        const string AssemblyName = "Workflow11.Designer";
 
         static readonly string[] PresentationNamespaces =
         {
@@ -86,7 +85,7 @@ namespace XamlGenerator
             sb.AppendLine("                return;");
             sb.AppendLine("            _contentLoaded = true;");
             sb.Append("            global::System.Windows.Application.LoadComponent(this, new global::System.Uri(\"/")
-                .Append(AssemblyName).Append(";component/").Append(path)
+                .Append(compilation.AssemblyName).Append(";component/").Append(path)
                 .AppendLine("\", global::System.UriKind.Relative));");
             foreach (var f in fields)
                 sb.Append("            this.").Append(f.Key).Append(" = ((").Append(f.Value)

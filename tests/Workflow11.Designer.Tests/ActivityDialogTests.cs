@@ -50,12 +50,19 @@ up 70,165";
         private static Session Start(out WF11Activity activity)
         {
             Session s = new Session();
-            Assert.DoesNotContain("unhandled", s.Run(Flow));
+            NoError(s.Run(Flow));
             DependencyObject d = s.Find("wf11Shape#5");
             while (!(d is WF11Activity)) d = ((FrameworkElement)d).Parent;
             activity = (WF11Activity)d;
             Assert.Equal(2, activity.FollowWF11Activitys.Count);
             return s;
+        }
+
+        // The app reports an exception as "Unhandled Error in Silverlight Application …", the host
+        // one the app leaves unhandled as "unhandled: …".
+        private static void NoError(string output)
+        {
+            Assert.DoesNotContain("nhandled", output);
         }
 
         private static bool Shown(Session s, string name)
@@ -142,6 +149,15 @@ up 70,165";
         }
 
         [Fact]
+        public void StoredDefaultTitleFollowsOrderAfterReopen()
+        {
+            WF11Activity activity;
+            Session s = Start(out activity);
+            s.Run("click btnApprover\nclick OKButton\nclick btnApprover\ntype txtOrder#2 5\nkey Enter\nclick OKButton");
+            Assert.Equal("审批人5", s.Run("print txtApprover").Trim());
+        }
+
+        [Fact]
         public void OnlyApproverCannotBeDeleted()
         {
             WF11Activity activity;
@@ -167,13 +183,13 @@ up 70,165";
             Assert.Single(activity.FollowWF11Activitys);
 
             string output = s.Run("click btnApprover\ntree");
-            Assert.DoesNotContain("unhandled", output);
+            NoError(output);
             Assert.Contains("CWActivityApprover", output);
             Assert.Equal(string.Empty, s.Run("print cboEmproleOrder").Trim());
             s.Run("click CancelButton");
 
             output = s.Run("click btnAction\ntree");
-            Assert.DoesNotContain("unhandled", output);
+            NoError(output);
             Assert.Contains("CWActivityAction", output);
             Assert.Equal("contactor_01", s.Run("print cboContactor1").Trim());
             Assert.Equal(string.Empty, s.Run("print cboActivity1").Trim());
@@ -265,7 +281,7 @@ click OKButton");
             WF11Activity activity;
             Session s = Start(out activity);
             string output = s.Run("click btnAction\nclick btnAddProcdure\nclick btnDeleteProcdure\ntype txtProcName sp_y\nkey Enter\nclick btnAddParam\nclick OKButton");
-            Assert.DoesNotContain("unhandled", output);
+            NoError(output);
             Assert.Empty(activity.ActivityProcedures);
             Assert.DoesNotContain("txtParamName", s.Run("click btnAction\ntree"));
         }
