@@ -175,11 +175,10 @@ namespace System.Windows.Controls
             bool ctrl = (Keyboard.Modifiers & ModifierKeys.Control) != 0;
             switch (e.Key)
             {
-                case Key.Left: case Key.Right: case Key.Up: case Key.Down:
-                case Key.Home: case Key.End: case Key.Back: case Key.Delete:
+                case Key.Left: case Key.Right: case Key.Up: case Key.Down: case Key.Delete:
                     e.Handled = true; break;
                 case Key.Enter: if (AcceptsReturn) e.Handled = true; break;
-                case Key.A: case Key.C: case Key.V: case Key.X: case Key.Z: case Key.Y:
+                case Key.A: case Key.C: case Key.V:
                     if (ctrl) e.Handled = true; break;
             }
         }

@@ -2,7 +2,6 @@ using System.Linq;
 using System.Text.RegularExpressions;
 using System.Windows;
 using System.Windows.Controls;
-using Silverlight.Hosting;
 using Silverlight.Host;
 using Workflow11.Designer.Designer;
 using Workflow11.Designer.Elements;
@@ -33,24 +32,20 @@ namespace Workflow11.Designer.Tests
             + "down ellipseEnd#3 660,640\nmove 500,325\nup 500,325\n"
             + "down wf11Shape#5 372,128\nup 372,128\n";
 
-        private static Container Designer()
-        {
-            return (Container)((MainPage)Plugin.RootVisual).Content;
-        }
 
         private static WF11Condition Condition()
         {
-            return Designer().WF11Elements.OfType<WF11Condition>().Single();
+            return Live.Designer().WF11Elements.OfType<WF11Condition>().Single();
         }
 
         private static WF11Activity Activity(int k)
         {
-            return Designer().WF11Elements.OfType<WF11Activity>().ElementAt(k - 1);
+            return Live.Designer().WF11Elements.OfType<WF11Activity>().ElementAt(k - 1);
         }
 
         private static WF11Line Line(int k)
         {
-            return Designer().WF11Elements.OfType<WF11Line>().ElementAt(k - 1);
+            return Live.Designer().WF11Elements.OfType<WF11Line>().ElementAt(k - 1);
         }
 
         private static Session Start()
@@ -75,7 +70,7 @@ namespace Workflow11.Designer.Tests
             Assert.Contains("WF11ConditionProperty wf11ConditionProperty\n", s.Run("tree"));
 
             s.Run(drop.Replace("553,114", "553,314") + "down wf11Shape#5 372,128\nup 372,128\nkey Delete\n" + drop);
-            Assert.Equal(new[] { "新建条件2", "新建条件1" }, Designer().WF11Elements.Select(e => ((IWF11Element)e).Title));
+            Assert.Equal(new[] { "新建条件2", "新建条件1" }, Live.Designer().WF11Elements.Select(e => ((IWF11Element)e).Title));
         }
 
         [Fact]
@@ -84,7 +79,7 @@ namespace Workflow11.Designer.Tests
             Session s = new Session();
             s.Run(Drops);
             s.Run("down cnsDesignerContainer 290,90\nmove 320,120\nup 320,120");
-            Assert.Equal(new[] { (UIElement)Condition() }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)Condition() }, Live.Designer().SelectedWF11Elements);
 
             // 305,105 is inside the bounding box but outside the diamond.
             s.Run("down ellipseBegin#2 600,500\nmove 305,105\nup 305,105");

@@ -2,7 +2,6 @@ using System.Globalization;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Silverlight.Hosting;
 using Silverlight.Host;
 using Workflow11.Designer.Designer;
 using Workflow11.Designer.Elements;
@@ -25,24 +24,20 @@ namespace Workflow11.Designer.Tests
         // A second free line (ellipseBegin#3) with its begin at 300,500.
         const string SecondLine = "down ellipseBegin#1 346,14\nmove 544,572\nup 544,572\n";
 
-        private static Container Designer()
-        {
-            return (Container)((MainPage)Plugin.RootVisual).Content;
-        }
 
         private static IWF11Element Start()
         {
-            return Designer().WF11Elements.OfType<WF11Start>().Single();
+            return Live.Designer().WF11Elements.OfType<WF11Start>().Single();
         }
 
         private static IWF11Element Finish()
         {
-            return Designer().WF11Elements.OfType<WF11Finish>().Single();
+            return Live.Designer().WF11Elements.OfType<WF11Finish>().Single();
         }
 
         private static WF11Line Line(int k)
         {
-            return Designer().WF11Elements.OfType<WF11Line>().ElementAt(k - 1);
+            return Live.Designer().WF11Elements.OfType<WF11Line>().ElementAt(k - 1);
         }
 
         private static string At(Point p)
@@ -88,10 +83,10 @@ namespace Workflow11.Designer.Tests
             s.Run("down lineCenter#1 35,25\nmove 233,483\nup 233,483");
 
             WF11Line line = Line(1);
-            Point begin = new Point(5 + 198 - 4 + 341 + Designer().SimpleShapeLeft, 5 + 458 - 72 + 9);
+            Point begin = new Point(5 + 198 - 4 + 341 + Live.Designer().SimpleShapeLeft, 5 + 458 - 72 + 9);
             Assert.Equal(begin, line.GetBegin());
             Assert.Equal(Offset(begin, 60, 40), line.GetEnd());
-            Assert.Equal(new[] { (UIElement)line }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)line }, Live.Designer().SelectedWF11Elements);
             Assert.Contains("WF11LineProperty wf11LineProperty\n", s.Run("tree"));
         }
 
@@ -103,7 +98,7 @@ namespace Workflow11.Designer.Tests
             Point p = Middle(s, "lineCenter#2");
             s.Run("down lineCenter#2 " + At(p) + "\nup " + At(p));
 
-            Assert.Equal(new[] { (UIElement)Line(1) }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)Line(1) }, Live.Designer().SelectedWF11Elements);
             Assert.Equal(WF11ElementState.UnFocus, Start().WF11State);
             Assert.Equal(Line(1).UniqueID, s.Run("print txtUniqueID#4").Trim());
             Assert.Equal("连线", s.Run("print txtName#4").Trim());
@@ -174,7 +169,7 @@ namespace Workflow11.Designer.Tests
             Point p = Middle(s, "lineCenter#2");
             s.Run("down lineCenter#2 " + At(p) + "\nup " + At(p) + "\nkey Delete");
             Assert.Empty(Start().BeginWF11Lines);
-            Assert.Equal(new[] { typeof(WF11Start) }, Designer().WF11Elements.Select(e => e.GetType()));
+            Assert.Equal(new[] { typeof(WF11Start) }, Live.Designer().WF11Elements.Select(e => e.GetType()));
         }
 
         [Fact]
@@ -223,7 +218,7 @@ namespace Workflow11.Designer.Tests
             Point start = Start().Location, begin = Line(1).GetBegin(), end = Line(1).GetEnd();
             Point p = Middle(s, "lineCenter#2");
             s.Run("key A ctrl\n" + Drag("lineCenter#2", p, Offset(p, 0, 20)));
-            Assert.Equal(3, Designer().SelectedWF11Elements.Count);
+            Assert.Equal(3, Live.Designer().SelectedWF11Elements.Count);
             Assert.Equal(Offset(start, 0, 20), Start().Location);
             Assert.Equal(Offset(begin, 0, 20), Line(1).GetBegin());
             Assert.Equal(Offset(end, 0, 20), Line(1).GetEnd());

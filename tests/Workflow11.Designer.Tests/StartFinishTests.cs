@@ -2,7 +2,6 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Windows.Controls;
-using Silverlight.Hosting;
 using Silverlight.Host;
 using Workflow11.Designer.Designer;
 using Workflow11.Designer.Elements;
@@ -19,19 +18,15 @@ namespace Workflow11.Designer.Tests
         // 400,300, then Finish (grabbed 9,5 from 421,5) at 600,500. wf11Shape#5 is Start, #6 Finish.
         const string Drops = "down wf11Shape#1 10,10\nmove 400,300\nup 400,300\ndown wf11Shape#4 430,10\nmove 600,500\nup 600,500";
 
-        private static Container Designer()
-        {
-            return (Container)((MainPage)Plugin.RootVisual).Content;
-        }
 
         private static IWF11Element Start()
         {
-            return Designer().WF11Elements.OfType<WF11Start>().Single();
+            return Live.Designer().WF11Elements.OfType<WF11Start>().Single();
         }
 
         private static IWF11Element Finish()
         {
-            return Designer().WF11Elements.OfType<WF11Finish>().Single();
+            return Live.Designer().WF11Elements.OfType<WF11Finish>().Single();
         }
 
         private static string At(Point p)
@@ -61,7 +56,7 @@ namespace Workflow11.Designer.Tests
             // The drop math takes each palette item to stand at the location Container hands it.
             Assert.Equal(new Point(1, 5), Position(session, "swf11Start"));
             Assert.Equal(new Point(421, 5), Position(session, "swf11Finish"));
-            double offset = Designer().SimpleShapeLeft;
+            double offset = Live.Designer().SimpleShapeLeft;
             Assert.Equal(new Point(400 - 9 + offset, 295), Start().Location);
             Assert.Equal(new Point(600 - 9 + offset, 495), Finish().Location);
         }
@@ -75,7 +70,7 @@ namespace Workflow11.Designer.Tests
             session.Run("down wf11Shape#1 10,10\nmove 400,300\nmove 400,1300\nup 400,1300");
             session.Run("down wf11Shape#4 430,10\nup 430,10");
 
-            Assert.Empty(Designer().WF11Elements);
+            Assert.Empty(Live.Designer().WF11Elements);
             Assert.Equal(new Point(3, 3), Position(session, "Shadow#1"));
             Assert.Equal(new Point(4, 4), Position(session, "Shadow#4"));
         }
@@ -87,7 +82,7 @@ namespace Workflow11.Designer.Tests
             session.Run(Drops);
             session.Run("down wf11Shape#5 " + At(Start().Location) + "\nup " + At(Start().Location));
 
-            Assert.Equal(new[] { (UIElement)Start() }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)Start() }, Live.Designer().SelectedWF11Elements);
             Assert.Equal(WF11ElementState.UnFocus, Finish().WF11State);
             string tree = session.Run("tree");
             Assert.Contains("WF11StartProperty wf11StartProperty\n", tree);
@@ -104,11 +99,11 @@ namespace Workflow11.Designer.Tests
             string start = At(Start().Location);
 
             session.Run("down wf11Shape#5 " + start + " ctrl\nup " + start + " ctrl");
-            Assert.Equal(2, Designer().SelectedWF11Elements.Count);
+            Assert.Equal(2, Live.Designer().SelectedWF11Elements.Count);
             Assert.Contains("WF11FinishProperty wf11FinishProperty [Collapsed]", session.Run("tree"));
 
             session.Run("down wf11Shape#5 " + start + " ctrl\nup " + start + " ctrl");
-            Assert.Equal(new[] { (UIElement)Finish() }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)Finish() }, Live.Designer().SelectedWF11Elements);
             Assert.Equal(WF11ElementState.UnFocus, Start().WF11State);
             Assert.Equal(Finish().UniqueID, session.Run("print txtUniqueID#5").Trim());
         }
@@ -121,10 +116,10 @@ namespace Workflow11.Designer.Tests
             Point s = Start().Location, f = Finish().Location;
 
             session.Run(string.Format("down cnsDesignerContainer {0},{1}\nmove {2},{3}\nup {2},{3}", s.X - 20, s.Y - 20, s.X + 20, s.Y + 20));
-            Assert.Equal(new[] { (UIElement)Start() }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { (UIElement)Start() }, Live.Designer().SelectedWF11Elements);
 
             session.Run(string.Format("down cnsDesignerContainer {0},{1}\nmove {2},{3}\nup {2},{3}", f.X + 60, f.Y + 60, s.X - 10, s.Y - 10));
-            Assert.Equal(2, Designer().SelectedWF11Elements.Count);
+            Assert.Equal(2, Live.Designer().SelectedWF11Elements.Count);
             Assert.Equal(3, ((Canvas)session.Find("cnsDesignerContainer")).Children.Count);
         }
 
@@ -185,7 +180,7 @@ namespace Workflow11.Designer.Tests
         public void ArrowKeyIsRefusedForAllWhenOneWouldLeaveTheCanvas()
         {
             Session session = new Session();
-            double edge = 9 - Designer().SimpleShapeLeft;
+            double edge = 9 - Live.Designer().SimpleShapeLeft;
             session.Run(string.Format("down wf11Shape#1 10,10\nmove {0},300\nup {0},300\ndown wf11Shape#4 430,10\nmove 600,500\nup 600,500", edge));
             session.Run("down wf11Shape#5 5,300 ctrl\nup 5,300 ctrl");
             Point f = Finish().Location;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Linq;
-using Silverlight.Hosting;
 using Silverlight.Host;
 using Workflow11.Designer.Designer;
 using Workflow11.Designer.Elements;
@@ -44,14 +43,10 @@ namespace Workflow11.Designer.Tests
             return session.Run("print txtXml").TrimEnd('\n');
         }
 
-        private static Container Designer()
-        {
-            return (Container)((MainPage)Plugin.RootVisual).Content;
-        }
 
         private static List<string> Links()
         {
-            return Designer().WF11Elements.OfType<WF11Line>().Select(l => Name(l.BeginWF11Element) + "->" + Name(l.EndWF11Element)).ToList();
+            return Live.Designer().WF11Elements.OfType<WF11Line>().Select(l => Name(l.BeginWF11Element) + "->" + Name(l.EndWF11Element)).ToList();
         }
 
         private static string Name(System.Windows.UIElement element)
@@ -97,7 +92,7 @@ namespace Workflow11.Designer.Tests
             first.Run("down wf11Shape#1 10,10\nmove 400,300\nup 400,300");
             Import(first, Sample);
             string exported = Export(first);
-            Assert.Equal(11, Designer().WF11Elements.Count);
+            Assert.Equal(11, Live.Designer().WF11Elements.Count);
             List<string> links = Links();
             Assert.Equal(new[] { "开始->新建活动1", "新建活动1->新建条件1", "新建条件1->新建活动2", "新建条件1->新建活动3", "新建活动2->结束" }, links);
             string oneLine = first.Run("print txtWF11ExportXml").TrimEnd('\n');
@@ -120,7 +115,7 @@ namespace Workflow11.Designer.Tests
 
             string report = Import(session, session.Run("print txtWF11ExportXml").TrimEnd('\n'));
             Assert.Equal("", report);
-            Assert.Single(Designer().WF11Elements.OfType<WF11Condition>());
+            Assert.Single(Live.Designer().WF11Elements.OfType<WF11Condition>());
         }
 
         [Fact]
@@ -140,7 +135,7 @@ namespace Workflow11.Designer.Tests
             Assert.Contains("Unhandled Error in Silverlight Application", report);
             Assert.Contains("cnsDesignerContainer", session.Run("tree"));
             session.Run("down wf11Shape#1 10,10\nmove 400,300\nup 400,300");
-            Assert.Single(Designer().WF11Elements);
+            Assert.Single(Live.Designer().WF11Elements);
         }
 
         [Fact]
@@ -149,7 +144,7 @@ namespace Workflow11.Designer.Tests
             Session session = new Session();
             Import(session, Sample);
             session.Run("key A ctrl\nkey Delete");
-            Assert.Empty(Designer().WF11Elements);
+            Assert.Empty(Live.Designer().WF11Elements);
             Assert.Single(((System.Windows.Controls.Canvas)session.Find("cnsDesignerContainer")).Children);
         }
 
@@ -160,12 +155,12 @@ namespace Workflow11.Designer.Tests
             Import(session, Flow(Shape("WF11Start", 100, 100), Shape("WF11Finish", 300, 95), Line(130, 120, 320, 120)));
             session.Run("key A ctrl\nkey C ctrl\nkey V ctrl");
 
-            List<System.Windows.UIElement> elements = Designer().WF11Elements;
+            List<System.Windows.UIElement> elements = Live.Designer().WF11Elements;
             Assert.Equal(6, elements.Count);
             WF11Line pasted = (WF11Line)elements[5];
             Assert.Same(elements[3], pasted.BeginWF11Element);
             Assert.Same(elements[4], pasted.EndWF11Element);
-            Assert.Equal(new[] { elements[3], elements[4], pasted }, Designer().SelectedWF11Elements);
+            Assert.Equal(new[] { elements[3], elements[4], pasted }, Live.Designer().SelectedWF11Elements);
             Assert.Equal(((IWF11Element)elements[0]).Location.X + 10, ((IWF11Element)elements[3]).Location.X);
         }
 
@@ -176,10 +171,10 @@ namespace Workflow11.Designer.Tests
             Import(session, Flow(Shape("WF11Start", 100, 100), Shape("WF11Finish", 300, 95), Line(130, 120, 320, 120)));
             session.Run("down lineCenter#2 225,110\nup 225,110\nkey C ctrl\nkey V ctrl");
 
-            WF11Line pasted = (WF11Line)Designer().WF11Elements[3];
+            WF11Line pasted = (WF11Line)Live.Designer().WF11Elements[3];
             Assert.Null(pasted.BeginWF11Element);
             Assert.Null(pasted.EndWF11Element);
-            Assert.Single(((IWF11Element)Designer().WF11Elements[0]).BeginWF11Lines);
+            Assert.Single(((IWF11Element)Live.Designer().WF11Elements[0]).BeginWF11Lines);
         }
     }
 }
