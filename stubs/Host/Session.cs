@@ -81,8 +81,8 @@ namespace Silverlight.Host
                         return;
                     case "type":
                         TextBox box = Get<TextBox>(words[1]);
-                        int at = line.IndexOf(words[1], line.IndexOf("type") + 4) + words[1].Length;
-                        string text = at < line.Length ? line.Substring(at + 1) : string.Empty;
+                        string[] parts = line.TrimStart().Split(new[] { ' ' }, 3, StringSplitOptions.RemoveEmptyEntries);
+                        string text = parts.Length > 2 ? parts[2] : string.Empty;
                         Deliver(() => Plugin.SetText(box, text));
                         return;
                     case "pick":
