@@ -1561,7 +1561,9 @@ namespace Workflow11.Designer.Designer
         private void CloseContainerCover()
         {
             // The cover is collapsed only after the fade-out finishes, so it stays over the
-            // designer during the animation.
+            // designer during the animation. The handler of an earlier close is removed first, so
+            // it runs once.
+            sbContainerCoverClose.Completed -= new EventHandler(sbContainerCoverClose_Completed);
             sbContainerCoverClose.Completed += new EventHandler(sbContainerCoverClose_Completed);
             sbContainerCoverClose.Begin();
         }

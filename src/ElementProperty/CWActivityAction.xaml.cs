@@ -313,6 +313,8 @@ namespace Workflow11.Designer.ElementProperty
                 countwf11ac++;
                 spnlContactors.Children.Add(this.CreateContactorSpnl(countwf11ac, _wf11Activity.ActivityContactors[i]));
             }
+            // Every row but the last shows 插入, as after an Add.
+            RenameContactorBtn();
         }
 
         private bool CheckContactor()

@@ -59,9 +59,10 @@ namespace Workflow11.Designer.ElementProperty
 		{
 			if (e.Key == Key.Enter)
 			{
-				// Empty text leaves the stored order unchanged.
-				if (txtOrder.Text != string.Empty)
-					_wf11Element.ActivityProperty.order = Convert.ToInt32(txtOrder.Text);
+				// Empty or non-numeric text leaves the stored order unchanged.
+				int order;
+				if (int.TryParse(txtOrder.Text, out order))
+					_wf11Element.ActivityProperty.order = order;
 
 				// 将焦点还给当前用户控件
 				this.Focus();
@@ -74,14 +75,15 @@ namespace Workflow11.Designer.ElementProperty
 
 		private void txtOrder_LostFocus(object sender, RoutedEventArgs e)
 		{
-			if (txtOrder.Text == string.Empty)
+			int order;
+			if (!int.TryParse(txtOrder.Text, out order))
 				return;
 
 			// Enter has already stored the value and then moves focus away, which raises
 			// LostFocus. This comparison skips rewriting the same order.
-			if (_wf11Element.ActivityProperty.order != Convert.ToInt32(txtOrder.Text))
+			if (_wf11Element.ActivityProperty.order != order)
 			{
-				_wf11Element.ActivityProperty.order = Convert.ToInt32(txtOrder.Text);
+				_wf11Element.ActivityProperty.order = order;
 			}
 		}
 

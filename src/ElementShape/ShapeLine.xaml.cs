@@ -354,7 +354,7 @@ namespace Workflow11.Designer.ElementShape
             Canvas.SetTop(rectangleCenter, (p1.Y < p2.Y ? p1.Y : p2.Y) + Math.Abs(p2.Y - p1.Y)/2);
             // Nudges the diamond handle, which is rotated 45 degrees, so it sits on the middle of
             // the center segment.
-            Canvas.SetTop(rectangleCenter, Canvas.GetTop(rectangleCenter) - rectangleCenter.Height * Math.Sin(45) + 1);
+            Canvas.SetTop(rectangleCenter, Canvas.GetTop(rectangleCenter) - rectangleCenter.Height * Math.Sin(Math.PI / 4) + 1);
             lineRight.X1 = p2.X;
             lineRight.Y1 = p2.Y;
             lineRight.X2 = pE.X;

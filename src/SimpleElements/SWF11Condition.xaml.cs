@@ -194,7 +194,7 @@ namespace Workflow11.Designer.SimpleElements
                     pointHadActualMove = false;
                 }
                 // Puts the shadow back behind the palette shape after a drag.
-                if (mousePosition != originalPosition)
+                if (e.GetPosition(null) != originalPosition)
                 {
                     Point point = GetMe();
                     ShowShadow(point, WF11PointType.Precision);

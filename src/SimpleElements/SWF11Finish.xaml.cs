@@ -193,7 +193,7 @@ namespace Workflow11.Designer.SimpleElements
                     this.pointHadActualMove = false;
                 }
                 // Puts the shadow back at its resting place beside the shape when the drag ends.
-                if (this.mousePosition!=this.originalPosition)
+                if (e.GetPosition(null)!=this.originalPosition)
                 {
                     Point point = GetMe();
                     ShowShadow(point, Elements.WF11PointType.Precision);

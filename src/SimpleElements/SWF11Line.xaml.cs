@@ -156,8 +156,8 @@ namespace Workflow11.Designer.SimpleElements
             {
                 ps_mid.X = lineLeft.X2;
                 ps_mid.Y = lineLeft.Y2;
-                pe_mid.X = lineRight.X2;
-                pe_mid.Y = lineRight.Y2;
+                pe_mid.X = lineRight.X1;
+                pe_mid.Y = lineRight.Y1;
             }
             else
             {
@@ -244,9 +244,9 @@ namespace Workflow11.Designer.SimpleElements
             // coordinate.
             Canvas.SetLeft(rectangleCenter, ((ps_mid.X < pe_mid.X) ? ps_mid.X : pe_mid.X) + Math.Abs(pe_mid.X - ps_mid.X) / 2);
             Canvas.SetTop(rectangleCenter, ((ps_mid.Y < pe_mid.Y) ? ps_mid.Y : pe_mid.Y) + Math.Abs(pe_mid.Y - ps_mid.Y) / 2);
-            // Math.Sin takes radians, so Sin(45) is about 0.85, not sin 45°; the lift is about 6.8
-            // px for the 8 px square.
-            Canvas.SetTop(rectangleCenter, Canvas.GetTop(rectangleCenter) - rectangleCenter.Height * Math.Sin(45) + 1);//rect旋转45度，需要特殊处理（左上角定位）
+            // The square turned 45° about its corner is lifted by Height·sin 45°, about 5.7 px for
+            // the 8 px square.
+            Canvas.SetTop(rectangleCenter, Canvas.GetTop(rectangleCenter) - rectangleCenter.Height * Math.Sin(Math.PI / 4) + 1);//rect旋转45度，需要特殊处理（左上角定位）
             lineRight.X1 = pe_mid.X;
             lineRight.Y1 = pe_mid.Y;
             lineRight.X2 = end.X;
@@ -473,8 +473,15 @@ namespace Workflow11.Designer.SimpleElements
                     e.Handled = true;
                     pointHadActualMove = false;
                 }
+                // A refused drop leaves its snapped candidates, which are unfocused and cleared too.
+                if (BeginWF11Element != null)
+                    ((IWF11Element)BeginWF11Element).SetUnFocus();
+                if (EndWF11Element != null)
+                    ((IWF11Element)EndWF11Element).SetUnFocus();
+                BeginWF11Element = null;
+                EndWF11Element = null;
                 // Resets the palette shadow to the drawn line.
-                if (mousePosition != originalPosition)
+                if (e.GetPosition(null) != originalPosition)
                 {
                     PointCollection points = GetMe();
                     ShowShadow(points);

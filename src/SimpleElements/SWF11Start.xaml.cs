@@ -218,7 +218,7 @@ namespace Workflow11.Designer.SimpleElements
                     pointHadActualMove = false;
                 }
                 // Puts the shadow back at its resting spot under the palette shape after a drag.
-                if (mousePosition != originalPosition)
+                if (e.GetPosition(null) != originalPosition)
                 {
                     Point me = GetMe();
                     ShowShadow(me, WF11PointType.Precision);

@@ -55,14 +55,14 @@ namespace Workflow11.Designer.Utils
             XElement modelNode = XElement.Load(System.Xml.XmlReader.Create(new MemoryStream(BYTES)));
 
             // Element names are matched to property names ignoring case. Elements with no matching
-            // property are ignored.
+            // property, or whose property has no public setter, are ignored.
             foreach (var node in modelNode.Descendants())
             {
                 PropertyInfo[] plist = model.GetType().GetProperties();
 
                 foreach (PropertyInfo pi in plist)
                 {
-                    if (node.Name.ToString().ToUpper() == pi.Name.ToUpper())
+                    if (node.Name.ToString().ToUpper() == pi.Name.ToUpper() && pi.GetSetMethod() != null)
                     {
                         if (node.Value != "[Null]")
                         {
@@ -75,8 +75,11 @@ namespace Workflow11.Designer.Utils
                             else
                             {
 
+                                // A nullable property takes its underlying type, and an enum is
+                                // parsed from the name that ModelToXML writes.
+                                Type type = Nullable.GetUnderlyingType(pi.PropertyType) ?? pi.PropertyType;
                                 // Throws if the text cannot be converted to the property type.
-                                pi.SetValue(model, Convert.ChangeType(node.Value, pi.PropertyType, null), null);
+                                pi.SetValue(model, type.IsEnum ? Enum.Parse(type, node.Value, false) : Convert.ChangeType(node.Value, type, null), null);
                             }
                         }
                         else

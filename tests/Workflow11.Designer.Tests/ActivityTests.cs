@@ -58,12 +58,16 @@ namespace Workflow11.Designer.Tests
         }
 
         [Fact]
-        public void OrderIsKeptAndEmptyOrderLeavesIt()
+        public void OrderIsKeptAndEmptyOrNonNumericOrderLeavesIt()
         {
             Session s = new Session();
             s.Run(Drop + Drop + Select(1) + "type txtOrder 7\nkey Enter\n" + Select(2) + Select(1));
             Assert.Equal("7", s.Run("print txtOrder").Trim());
             s.Run("type txtOrder \nkey Enter\ntype txtName#2 新建活动1\n" + Select(2) + Select(1));
+            Assert.Equal("7", s.Run("print txtOrder").Trim());
+            // Text that is no Int32, on Enter and on leaving the box, is not stored and raises nothing.
+            string output = s.Run("type txtOrder abc\nkey Enter\ntype txtOrder 99999999999\ntype txtName#2 新建活动1\n" + Select(2) + Select(1));
+            Assert.DoesNotContain("Unhandled Error", output);
             Assert.Equal("7", s.Run("print txtOrder").Trim());
             s.Run("type txtOrder 9\ntype txtName#2 新建活动1\n" + Select(2) + Select(1));
             Assert.Equal("9", s.Run("print txtOrder").Trim());
