@@ -42,6 +42,9 @@ namespace Workflow11.Designer.ElementShape
         private WF11HotspotType _beginWF11ElementHotspot;
         private UIElement _endWF11Element = null;   //连线尾点
         private WF11HotspotType _endWF11ElementHotspot;
+        //拖动开始时所连接的元素，拖动被拒时恢复
+        private UIElement _dragBeginWF11Element = null;
+        private UIElement _dragEndWF11Element = null;
 
         private LineMoveType _MoveType = LineMoveType.Begin;
         private WF11ElementState _wf11State = WF11ElementState.UnFocus;
@@ -607,6 +610,8 @@ namespace Workflow11.Designer.ElementShape
                 if (_MoveType != LineMoveType.None)
                 {
                     trackingPointMouseMove = true;
+                    _dragBeginWF11Element = BeginWF11Element;
+                    _dragEndWF11Element = EndWF11Element;
                     // Capturing keeps MouseMove and MouseLeftButtonUp coming to this element while
                     // the pointer is off the thin line or small handle.
                     element.CaptureMouse();
@@ -738,8 +743,25 @@ namespace Workflow11.Designer.ElementShape
                 else
                 {
                     // Without a valid move the shadow is reset to the line as drawn, which drops
-                    // any preview.
+                    // any preview, and the line is linked again to the elements it had when the
+                    // drag began.
                     plShadow.Points = GetMe();
+                    if (BeginWF11Element != null)
+                    {
+                        ((IWF11Element)BeginWF11Element).BeginWF11LinesRemove(WF11Line);
+                        ((IWF11Element)BeginWF11Element).SetUnFocus();
+                    }
+                    if (EndWF11Element != null)
+                    {
+                        ((IWF11Element)EndWF11Element).EndWF11LinesRemove(WF11Line);
+                        ((IWF11Element)EndWF11Element).SetUnFocus();
+                    }
+                    BeginWF11Element = _dragBeginWF11Element;
+                    if (BeginWF11Element != null)
+                        ((IWF11Element)BeginWF11Element).BeginWF11LinesAdd(WF11Line);
+                    EndWF11Element = _dragEndWF11Element;
+                    if (EndWF11Element != null)
+                        ((IWF11Element)EndWF11Element).EndWF11LinesAdd(WF11Line);
                 }
                 // Cleared last so that MouseLeave handlers can restore the cursor again.
                 trackingPointMouseMove = false;
@@ -766,6 +788,8 @@ namespace Workflow11.Designer.ElementShape
                 if (_MoveType != LineMoveType.None)
                 {
                     trackingPointMouseMove = true;
+                    _dragBeginWF11Element = BeginWF11Element;
+                    _dragEndWF11Element = EndWF11Element;
                     element.CaptureMouse();
                 }
             }

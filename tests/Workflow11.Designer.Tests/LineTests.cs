@@ -208,6 +208,12 @@ namespace Workflow11.Designer.Tests
             Assert.Same(Finish(), Line(1).EndWF11Element);
             Assert.Equal(begin, Line(1).GetBegin());
             Assert.Equal(end, Line(1).GetEnd());
+
+            // A drag that leaves the canvas and is released there keeps the line as drawn and linked.
+            s.Run("down lineLeft#2 " + At(p) + "\nmove " + At(Offset(p, 0, 100)) + "\nmove -50,-50\nup -50,-50\n");
+            Assert.Equal(begin, Line(1).GetBegin());
+            Assert.Same(Start(), Line(1).BeginWF11Element);
+            Assert.Equal(new[] { (UIElement)Line(1) }, Finish().EndWF11Lines);
         }
 
         [Fact]
