@@ -372,7 +372,8 @@ namespace Workflow11.Designer.Designer
                 // A ZIndex that is not an integer leaves zIndex at 0.
                 Int32.TryParse(element.Attribute(XName.Get("ZIndex")).Value, out zIndex);
 
-                CreateWF11Element(wf11Type, strLeft, strTop, zIndex);
+                // The element takes back the title that ToXmlString wrote.
+                ((IWF11Element)CreateWF11Element(wf11Type, strLeft, strTop, zIndex)).Title = element.Attribute(XName.Get("Title")).Value;
             }
 
             // Lines are linked only after every element exists, because a line end can only attach

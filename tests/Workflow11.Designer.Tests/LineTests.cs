@@ -241,10 +241,10 @@ namespace Workflow11.Designer.Tests
         {
             // Both lines run from the Start's right hotspot into the Finish: only the first is taken.
             Session s = new Session();
-            string line = "<WF11Element WF11ElementType=\"WF11Line\" Left=\"137,220,220,303\" Top=\"120,120,120,120\" ZIndex=\"0\"/>";
+            string line = "<WF11Element Title=\"连线\" WF11ElementType=\"WF11Line\" Left=\"137,220,220,303\" Top=\"120,120,120,120\" ZIndex=\"0\"/>";
             s.Run("click btnImportXml\ntype txtXml <WorkFlow11 UniqueID=\"f\" Name=\"n\"><WF11Elements>"
-                + "<WF11Element WF11ElementType=\"WF11Start\" Left=\"100\" Top=\"100\" ZIndex=\"0\"/>"
-                + "<WF11Element WF11ElementType=\"WF11Finish\" Left=\"300\" Top=\"95\" ZIndex=\"0\"/>"
+                + "<WF11Element Title=\"开始\" WF11ElementType=\"WF11Start\" Left=\"100\" Top=\"100\" ZIndex=\"0\"/>"
+                + "<WF11Element Title=\"结束\" WF11ElementType=\"WF11Finish\" Left=\"300\" Top=\"95\" ZIndex=\"0\"/>"
                 + line + line + "</WF11Elements></WorkFlow11>\nclick btnImport");
 
             Assert.Same(Start(), Line(1).BeginWF11Element);

@@ -10,15 +10,15 @@ namespace Workflow11.Designer.Tests
 {
     public class XmlKeyboardTests
     {
-        private static string Shape(string type, int left, int top)
+        private static string Shape(string type, int left, int top, string title)
         {
-            return string.Format("<WF11Element WF11ElementType=\"{0}\" Left=\"{1}\" Top=\"{2}\" ZIndex=\"0\"/>", type, left, top);
+            return string.Format("<WF11Element Title=\"{3}\" WF11ElementType=\"{0}\" Left=\"{1}\" Top=\"{2}\" ZIndex=\"0\"/>", type, left, top, title);
         }
 
         private static string Line(int x0, int y0, int x3, int y3)
         {
             int x = (x0 + x3) / 2;
-            return string.Format("<WF11Element WF11ElementType=\"WF11Line\" Left=\"{0},{1},{1},{2}\" Top=\"{3},{3},{4},{4}\" ZIndex=\"0\"/>", x0, x, x3, y0, y3);
+            return string.Format("<WF11Element Title=\"连线\" WF11ElementType=\"WF11Line\" Left=\"{0},{1},{1},{2}\" Top=\"{3},{3},{4},{4}\" ZIndex=\"0\"/>", x0, x, x3, y0, y3);
         }
 
         private static string Flow(params string[] elements)
@@ -28,8 +28,8 @@ namespace Workflow11.Designer.Tests
 
         /// <summary>Start → Activity → Condition → two Activities, the first → Finish.</summary>
         private static readonly string Sample = Flow(
-            Shape("WF11Start", 40, 200), Shape("WF11Activity", 140, 195), Shape("WF11Condition", 300, 192),
-            Shape("WF11Activity", 320, 320), Shape("WF11Activity", 500, 195), Shape("WF11Finish", 340, 420),
+            Shape("WF11Start", 40, 200, "开始"), Shape("WF11Activity", 140, 195, "填单"), Shape("WF11Condition", 300, 192, "金额"),
+            Shape("WF11Activity", 320, 320, "经理审批"), Shape("WF11Activity", 500, 195, "总监审批"), Shape("WF11Finish", 340, 420, "结束"),
             Line(70, 220, 150, 220), Line(230, 220, 310, 220), Line(372, 240, 370, 330), Line(430, 220, 510, 220), Line(370, 360, 365, 430));
 
         private static string Import(Session session, string xml)
@@ -94,7 +94,7 @@ namespace Workflow11.Designer.Tests
             string exported = Export(first);
             Assert.Equal(11, Live.Designer().WF11Elements.Count);
             List<string> links = Links();
-            Assert.Equal(new[] { "开始->新建活动1", "新建活动1->新建条件1", "新建条件1->新建活动2", "新建条件1->新建活动3", "新建活动2->结束" }, links);
+            Assert.Equal(new[] { "开始->填单", "填单->金额", "金额->经理审批", "金额->总监审批", "经理审批->结束" }, links);
             string oneLine = first.Run("print txtWF11ExportXml").TrimEnd('\n');
 
             Session second = new Session();
@@ -115,7 +115,7 @@ namespace Workflow11.Designer.Tests
 
             string report = Import(session, session.Run("print txtWF11ExportXml").TrimEnd('\n'));
             Assert.Equal("", report);
-            Assert.Single(Live.Designer().WF11Elements.OfType<WF11Condition>());
+            Assert.Equal("金额<5000&\"A\"", Live.Designer().WF11Elements.OfType<WF11Condition>().Single().Title);
         }
 
         [Fact]
@@ -152,7 +152,7 @@ namespace Workflow11.Designer.Tests
         public void CopyPasteGivesSecondLinkedPair()
         {
             Session session = new Session();
-            Import(session, Flow(Shape("WF11Start", 100, 100), Shape("WF11Finish", 300, 95), Line(130, 120, 320, 120)));
+            Import(session, Flow(Shape("WF11Start", 100, 100, "开始"), Shape("WF11Finish", 300, 95, "结束"), Line(130, 120, 320, 120)));
             session.Run("key A ctrl\nkey C ctrl\nkey V ctrl");
 
             List<System.Windows.UIElement> elements = Live.Designer().WF11Elements;
@@ -168,7 +168,7 @@ namespace Workflow11.Designer.Tests
         public void PastedLineLinksOnlyAmongTheClones()
         {
             Session session = new Session();
-            Import(session, Flow(Shape("WF11Start", 100, 100), Shape("WF11Finish", 300, 95), Line(130, 120, 320, 120)));
+            Import(session, Flow(Shape("WF11Start", 100, 100, "开始"), Shape("WF11Finish", 300, 95, "结束"), Line(130, 120, 320, 120)));
             session.Run("down lineCenter#2 225,110\nup 225,110\nkey C ctrl\nkey V ctrl");
 
             WF11Line pasted = (WF11Line)Live.Designer().WF11Elements[3];
