@@ -319,8 +319,8 @@ namespace Workflow11.Designer.Designer
             xmlStringBuilder.Append(Environment.NewLine);
             xmlStringBuilder.Append("<WorkFlow11");
 
-            xmlStringBuilder.Append(" UniqueID=\"" + this.UniqueID + "\"");
-            xmlStringBuilder.Append(" Name=\"" + this.txtWF11Name.Text + "\">");
+            xmlStringBuilder.Append(" " + new XAttribute("UniqueID", this.UniqueID));
+            xmlStringBuilder.Append(" " + new XAttribute("Name", this.txtWF11Name.Text) + ">");
             xmlStringBuilder.Append(Environment.NewLine);
             xmlStringBuilder.Append("    <WF11Elements>");
             for (int i = 0; i < WF11Elements.Count; i++)

@@ -122,9 +122,9 @@ namespace Workflow11.Designer.Tests
         public void TypedFlowNameIsExportedAndShown()
         {
             Session session = new Session();
-            session.Run("type txtWF11Name 请假流程\ndown cnsDesignerContainer 900,900\nup 900,900");
-            Assert.Equal("请假流程", (string)XElement.Parse(Export(session)).Attribute("Name"));
-            Assert.Equal("Workflow11:请假流程", session.Run("print txtbWF11ElementName").Trim());
+            session.Run("type txtWF11Name 请假<3天&\"急\"\ndown cnsDesignerContainer 900,900\nup 900,900");
+            Assert.Equal("请假<3天&\"急\"", (string)XElement.Parse(Export(session)).Attribute("Name"));
+            Assert.Equal("Workflow11:请假<3天&\"急\"", session.Run("print txtbWF11ElementName").Trim());
         }
 
         [Fact]
