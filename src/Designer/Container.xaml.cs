@@ -1099,6 +1099,8 @@ namespace Workflow11.Designer.Designer
             }
 
             ReorderZindex();
+            // The property panel follows the selection, which now holds the clones.
+            ShowWF11ElementProperty();
         }
 
         /// <summary>
@@ -1497,6 +1499,8 @@ namespace Workflow11.Designer.Designer
         /// <param name="e"></param>
         private void UserControl_KeyDown(object sender, KeyEventArgs e)
         {
+            // Keys typed into a text box are the box's own and are no canvas commands.
+            if (e.OriginalSource is TextBox) return;
             // Arrow keys only move the shadows while held. The real move is applied in
             // UserControl_KeyUp, so a held key moves shadows repeatedly and commits once.
             switch (e.Key)
@@ -1529,6 +1533,7 @@ namespace Workflow11.Designer.Designer
         /// <param name="e"></param>
         private void UserControl_KeyUp(object sender, KeyEventArgs e)
         {
+            if (e.OriginalSource is TextBox) return;
             switch (e.Key)
             {
                 case System.Windows.Input.Key.Delete:   //delete键
@@ -1606,8 +1611,9 @@ namespace Workflow11.Designer.Designer
         private void btnImport_Click(object sender, RoutedEventArgs e)
         {
             // The canvas is cleared before loading so imported elements do not mix with existing
-            // ones.
-            CleareContainer();
+            // ones. Empty text leaves the current flow, as LoadFromXmlString does.
+            if (!string.IsNullOrEmpty(txtXml.Text))
+                CleareContainer();
             this.XmlContainer.Visibility = Visibility.Collapsed;
             LoadFromXmlString(txtXml.Text);
             txtWF11ImportXml.Text = txtXml.Text.Replace(Environment.NewLine, string.Empty);

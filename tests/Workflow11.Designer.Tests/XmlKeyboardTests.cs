@@ -136,6 +136,9 @@ namespace Workflow11.Designer.Tests
             Assert.Contains("cnsDesignerContainer", session.Run("tree"));
             session.Run("down wf11Shape#1 10,10\nmove 400,300\nup 400,300");
             Assert.Single(Live.Designer().WF11Elements);
+            // Importing empty text leaves the flow.
+            Import(session, "");
+            Assert.Single(Live.Designer().WF11Elements);
         }
 
         [Fact]
@@ -143,7 +146,10 @@ namespace Workflow11.Designer.Tests
         {
             Session session = new Session();
             Import(session, Sample);
-            session.Run("key A ctrl\nkey Delete");
+            // Delete typed in the flow's name box stays with the box.
+            session.Run("key A ctrl\ntype txtWF11Name 报销\nkey Delete");
+            Assert.Equal(11, Live.Designer().WF11Elements.Count);
+            session.Run("down cnsDesignerContainer 900,900\nup 900,900\nkey A ctrl\nkey Delete");
             Assert.Empty(Live.Designer().WF11Elements);
             Assert.Single(((System.Windows.Controls.Canvas)session.Find("cnsDesignerContainer")).Children);
         }
@@ -162,6 +168,14 @@ namespace Workflow11.Designer.Tests
             Assert.Same(elements[4], pasted.EndWF11Element);
             Assert.Equal(new[] { elements[3], elements[4], pasted }, Live.Designer().SelectedWF11Elements);
             Assert.Equal(((IWF11Element)elements[0]).Location.X + 10, ((IWF11Element)elements[3]).Location.X);
+        }
+
+        [Fact]
+        public void PanelEditsThePastedElement()
+        {
+            Session session = new Session();
+            session.Run("down wf11Shape#2 10,10\nmove 400,300\nup 400,300\nkey C ctrl\nkey V ctrl\ntype txtName#2 副本\nkey Enter");
+            Assert.Equal(new[] { "新建活动1", "副本" }, Live.Designer().WF11Elements.Select(x => ((IWF11Element)x).Title));
         }
 
         [Fact]
