@@ -372,8 +372,10 @@ namespace Workflow11.Designer.Designer
                 // A ZIndex that is not an integer leaves zIndex at 0.
                 Int32.TryParse(element.Attribute(XName.Get("ZIndex")).Value, out zIndex);
 
-                // The element takes back the title that ToXmlString wrote.
-                ((IWF11Element)CreateWF11Element(wf11Type, strLeft, strTop, zIndex)).Title = element.Attribute(XName.Get("Title")).Value;
+                // The element takes back the title that ToXmlString wrote; a type with no element is skipped.
+                IWF11Element wf11Element = CreateWF11Element(wf11Type, strLeft, strTop, zIndex) as IWF11Element;
+                if (wf11Element != null)
+                    wf11Element.Title = element.Attribute(XName.Get("Title")).Value;
             }
 
             // Lines are linked only after every element exists, because a line end can only attach

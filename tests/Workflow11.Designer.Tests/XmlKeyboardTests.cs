@@ -139,6 +139,9 @@ namespace Workflow11.Designer.Tests
             // Importing empty text leaves the flow.
             Import(session, "");
             Assert.Single(Live.Designer().WF11Elements);
+            // An element of a type the designer has no shape for is skipped.
+            Import(session, Flow(Shape("7", 100, 100, "?"), Shape("WF11Finish", 300, 95, "结束")));
+            Assert.IsType<WF11Finish>(Assert.Single(Live.Designer().WF11Elements));
         }
 
         [Fact]
