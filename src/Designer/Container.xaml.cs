@@ -755,7 +755,7 @@ namespace Workflow11.Designer.Designer
         /// <returns></returns>
         private int GetActivieyIdentityNo()
         {
-            int num = 0;
+            int identityNo = 0;
 
             List<int> identityNos = new List<int>();
 
@@ -768,9 +768,9 @@ namespace Workflow11.Designer.Designer
                 {
                     if (((IWF11Element)WF11Elements[i]).Title.IndexOf(WF11Activity.ActivityName) != -1)
                     {
-                        Int32.TryParse(((IWF11Element)WF11Elements[i]).Title.Substring(WF11Activity.ActivityName.Length), out num);
-                        if (num != 0)
-                            identityNos.Add(num);
+                        Int32.TryParse(((IWF11Element)WF11Elements[i]).Title.Substring(WF11Activity.ActivityName.Length), out identityNo);
+                        if (identityNo != 0)
+                            identityNos.Add(identityNo);
                     }
                 }
             }
@@ -784,7 +784,7 @@ namespace Workflow11.Designer.Designer
         /// <returns></returns>
         private int GetConditionIdentityNo()
         {
-            int num = 0;
+            int identityNo = 0;
 
             List<int> identityNos = new List<int>();
 
@@ -794,9 +794,9 @@ namespace Workflow11.Designer.Designer
                 {
                     if (((IWF11Element)WF11Elements[i]).Title.IndexOf(WF11Condition.ConditonName) != -1)
                     {
-                        Int32.TryParse(((IWF11Element)WF11Elements[i]).Title.Substring(WF11Condition.ConditonName.Length), out num);
-                        if (num != 0)
-                            identityNos.Add(num);
+                        Int32.TryParse(((IWF11Element)WF11Elements[i]).Title.Substring(WF11Condition.ConditonName.Length), out identityNo);
+                        if (identityNo != 0)
+                            identityNos.Add(identityNo);
                     }
                 }
             }

@@ -62,9 +62,9 @@ namespace Workflow11.Designer.SelectDialog
             var xdoc = WF11DataCenter.GetRole();
             // Keeps the parent element of each catalog_no whose value is "2"; every such parent
             // becomes one WF11Role.
-            var lstRoles = xdoc.Descendants("catalog_no").Where(item => item.Value == "2").Select(item => item.Parent);
+            var xRoles = xdoc.Descendants("catalog_no").Where(item => item.Value == "2").Select(item => item.Parent);
             WF11Role objRole;
-            foreach (var item in lstRoles)
+            foreach (var item in xRoles)
             {
                 objRole = new WF11Role();
                 XmlUtils.XMLToModel(item.ToString(), objRole);

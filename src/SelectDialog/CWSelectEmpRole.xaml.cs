@@ -49,12 +49,12 @@ namespace Workflow11.Designer.SelectDialog
             }
 
             //分页           
-            int _pageCount = lstRole.Count / _pageSize;
+            int pageCount = lstRole.Count / _pageSize;
             // A partial last page still needs its own button, e.g. 17 roles give 17 / 8 = 2 pages
             // plus one more for the remainder of 1.
             if (lstRole.Count % _pageSize != 0)
-                _pageCount++;
-            Pager PagerControl = new Pager(_pageCount, 2);
+                pageCount++;
+            Pager PagerControl = new Pager(pageCount, 2);
             PagerControl.Click += new Pager.PagerButtonClick(this.PagerControl_Click);
             // The first load always sees _skip 0, so the pager starts on page 1.
             if (_skip == 0)

@@ -69,16 +69,16 @@ namespace Workflow11.Designer.SelectDialog
         /// <param name="txtEmployee">返回值文本框</param>
         public static void SelectSingleEmployee(TextBox txtEmployee)
         {
-            CWSelectEmployee cwDept = new CWSelectEmployee(txtEmployee);
-            cwDept.Show();
+            CWSelectEmployee cwEmployee = new CWSelectEmployee(txtEmployee);
+            cwEmployee.Show();
         }
 
         public static void SelectSingleEmployee(TextBox txtEmployee, EventHandler CloseEventHandler)
         {
             // Same as the single-argument overload, but also hands CloseEventHandler to the
             // dialog.
-            CWSelectEmployee cwDept = new CWSelectEmployee(txtEmployee, CloseEventHandler);
-            cwDept.Show();
+            CWSelectEmployee cwEmployee = new CWSelectEmployee(txtEmployee, CloseEventHandler);
+            cwEmployee.Show();
         }
 
         /// <summary>
@@ -87,8 +87,8 @@ namespace Workflow11.Designer.SelectDialog
         /// <param name="txtEmpRole">返回值文本框</param>
         public static void SelectSingleEmpRole(TextBox txtEmpRole)
         {
-            CWSelectEmpRole cwDept = new CWSelectEmpRole(txtEmpRole);
-            cwDept.Show();
+            CWSelectEmpRole cwEmpRole = new CWSelectEmpRole(txtEmpRole);
+            cwEmpRole.Show();
         }
 
         /// <summary>
@@ -97,9 +97,9 @@ namespace Workflow11.Designer.SelectDialog
         /// <param name="txtDeptRole">返回值文本框</param>
         public static void SelectSingleDeptRole(TextBox txtDeptRole)
         {
-            CWSelectDeptRole cwDept = new CWSelectDeptRole(txtDeptRole);
+            CWSelectDeptRole cwDeptRole = new CWSelectDeptRole(txtDeptRole);
             // Each call opens a new dialog. Nothing prevents several from being open at once.
-            cwDept.Show();
+            cwDeptRole.Show();
         }
     }
 }

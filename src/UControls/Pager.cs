@@ -5,7 +5,7 @@ using System.Windows.Controls;
 namespace Workflow11.Designer.UControls
 {
     /// <summary>
-    /// 分页控件: 前一个, the page numbers up to x either side of the current page, 后一个.
+    /// 分页控件: 前一个, the page numbers up to sideCount either side of the current page, 后一个.
     /// </summary>
     public class Pager : UserControl
     {
@@ -24,7 +24,7 @@ namespace Workflow11.Designer.UControls
         int _pageCount;
 
         //当前页两边各显示的页码按钮数
-        int _x;
+        int _sideCount;
 
         int _pageIndex = 1;
 
@@ -32,10 +32,10 @@ namespace Workflow11.Designer.UControls
 
         #region 构造函数
 
-        public Pager(int pageCount, int x)
+        public Pager(int pageCount, int sideCount)
         {
             _pageCount = pageCount;
-            _x = x;
+            _sideCount = sideCount;
             spnlPager.Orientation = Orientation.Horizontal;
             this.Content = spnlPager;
             CreatePagerButtons();
@@ -68,7 +68,7 @@ namespace Workflow11.Designer.UControls
         {
             spnlPager.Children.Clear();
             spnlPager.Children.Add(CreatePagerButton("btnPrevious", "前一个"));
-            for (int i = Math.Max(1, _pageIndex - _x); i <= Math.Min(_pageCount, _pageIndex + _x); i++)
+            for (int i = Math.Max(1, _pageIndex - _sideCount); i <= Math.Min(_pageCount, _pageIndex + _sideCount); i++)
             {
                 spnlPager.Children.Add(CreatePagerButton(string.Format("btnPage{0}", i), i.ToString()));
             }

@@ -50,9 +50,9 @@ namespace Workflow11.Designer.Utils
             if (string.IsNullOrEmpty(xmlString))
                 return;
 
-            byte[] BYTES = Encoding.UTF8.GetBytes(xmlString);
+            byte[] bytes = Encoding.UTF8.GetBytes(xmlString);
 
-            XElement modelNode = XElement.Load(System.Xml.XmlReader.Create(new MemoryStream(BYTES)));
+            XElement modelNode = XElement.Load(System.Xml.XmlReader.Create(new MemoryStream(bytes)));
 
             // Element names are matched to property names ignoring case. Elements with no matching
             // property, or whose property has no public setter, are ignored.
