@@ -21,7 +21,7 @@ namespace Workflow11.Designer.ElementProperty
         /// back to true.
         /// </summary>
         bool IsNoContactor = true;
-        readonly string _ParamName = "Procedure";
+        readonly string _ProcNamePrefix = "Procedure";
         /// <summary>
         /// Index of the current procedure in _wf11ActivityProcedures, or -1 when none is selected.
         /// </summary>
@@ -156,10 +156,10 @@ namespace Workflow11.Designer.ElementProperty
         /// </summary>
         private StackPanel CreateContactorSpnl(int index, WF11ActivityContactor wf11ActivityContactor)
         {
-            StackPanel spnlContactors = new StackPanel();
-            spnlContactors.Name = string.Format("spnlContactor{0}", index);
-            spnlContactors.Orientation = System.Windows.Controls.Orientation.Horizontal;
-            spnlContactors.VerticalAlignment = System.Windows.VerticalAlignment.Center;
+            StackPanel spnlContactor = new StackPanel();
+            spnlContactor.Name = string.Format("spnlContactor{0}", index);
+            spnlContactor.Orientation = System.Windows.Controls.Orientation.Horizontal;
+            spnlContactor.VerticalAlignment = System.Windows.VerticalAlignment.Center;
 
             ComboBox cboContactor = new ComboBox();
             cboContactor.Name = string.Format("cboContactor{0}", index);
@@ -212,12 +212,12 @@ namespace Workflow11.Designer.ElementProperty
                     cboActivity.SelectedItem = new KeyValuePair<string, string>(wf11ActivityContactor.Activity, _wf11Activity.FollowWF11Activitys[wf11ActivityContactor.Activity]);
                 chkMulti.IsChecked = wf11ActivityContactor.Multi;
             }
-            spnlContactors.Children.Add(cboContactor);
-            spnlContactors.Children.Add(cboActivity);
-            spnlContactors.Children.Add(chkMulti);
-            spnlContactors.Children.Add(btnAddContactor);
-            spnlContactors.Children.Add(btnDeleteContactor);
-            return spnlContactors;
+            spnlContactor.Children.Add(cboContactor);
+            spnlContactor.Children.Add(cboActivity);
+            spnlContactor.Children.Add(chkMulti);
+            spnlContactor.Children.Add(btnAddContactor);
+            spnlContactor.Children.Add(btnDeleteContactor);
+            return spnlContactor;
         }
 
         private void SetContactors(ComboBox cboContactor)
@@ -286,8 +286,8 @@ namespace Workflow11.Designer.ElementProperty
             else
             {
                 // An Insert click puts the new row at the clicked row's index, ahead of it.
-                StackPanel spnlContactors = (StackPanel)((Button)sender).Parent;
-                CreateContactor(GetspnlContactorIndex(spnlContactors));
+                StackPanel spnlContactor = (StackPanel)((Button)sender).Parent;
+                CreateContactor(GetspnlContactorIndex(spnlContactor));
             }
             IsNoContactor = false;
         }
@@ -542,7 +542,7 @@ namespace Workflow11.Designer.ElementProperty
         {
             _wf11ActivityProcedure = new WF11ActivityProcedure();
             // New procedures are named with the prefix plus a number from GetProcedureIdentityNo.
-            _wf11ActivityProcedure.ProcName = _ParamName + GetProcedureIdentityNo().ToString();
+            _wf11ActivityProcedure.ProcName = _ProcNamePrefix + GetProcedureIdentityNo().ToString();
 
             if (index == -1)
             {
@@ -571,9 +571,9 @@ namespace Workflow11.Designer.ElementProperty
                 // Names that contain the prefix are parsed from just past its length. For example
                 // "Procedure3" gives 3. Text that does not parse, or parses to 0, is left out of
                 // the list.
-                if (_wf11ActivityProcedures[i].ProcName.IndexOf(_ParamName) != -1)
+                if (_wf11ActivityProcedures[i].ProcName.IndexOf(_ProcNamePrefix) != -1)
                 {
-                    int.TryParse(_wf11ActivityProcedures[i].ProcName.Substring(_ParamName.Length), out valInt);
+                    int.TryParse(_wf11ActivityProcedures[i].ProcName.Substring(_ProcNamePrefix.Length), out valInt);
                     if (valInt != 0) intList.Add(valInt);
                 }
             }

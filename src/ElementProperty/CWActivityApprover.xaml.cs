@@ -449,16 +449,16 @@ namespace Workflow11.Designer.ElementProperty
         /// </summary>
         private bool CheckOrder(int order)
         {
-            bool flg = false;
+            bool exists = false;
             for (int i = 0; i < _wf11ActivityApprovers.Count; i++)
             {
                 if (_wf11ActivityApprovers[i].order == order)
                 {
-                    flg = true;
+                    exists = true;
                     break;
                 }
             }
-            return flg;
+            return exists;
         }
 
         /// <summary>

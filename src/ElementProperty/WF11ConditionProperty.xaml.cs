@@ -47,8 +47,8 @@ namespace Workflow11.Designer.ElementProperty
         #region Public
 
         /// <summary>
-        /// Elements that are not a WF11Condition are ignored, so the previous condition and its
-        /// fields stay on screen.
+        /// Elements that are not a WF11Condition clear the reference and return, so the previous
+        /// condition's values stay on screen.
         /// </summary>
         public void ShowProperty(UIElement wf11Element)
         {
