@@ -14,8 +14,7 @@ namespace Workflow11.Designer
             InitializeComponent();
 
             // Host the Designer.Container as the content of the page.
-            Designer.Container container = new Designer.Container();
-            this.Content = container;
+            this.Content = new Designer.Container();
         }
     }
 }

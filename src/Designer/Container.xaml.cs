@@ -425,8 +425,8 @@ namespace Workflow11.Designer.Designer
 
                 if (wf11Type != WF11ElementType.WF11Line)
                 {
-                    ((IWF11Element)wf11Element).ShowShadow(locations[0], WF11PointType.Excursion, ((IWF11Element)wf11Element));
-                    ((IWF11Element)wf11Element).ShowMe(locations[0], ((IWF11Element)wf11Element));
+                    ((IWF11Element)wf11Element).ShowShadow(locations[0], WF11PointType.Excursion, wf11Element);
+                    ((IWF11Element)wf11Element).ShowMe(locations[0], wf11Element);
                 }
                 else
                 {
@@ -719,8 +719,8 @@ namespace Workflow11.Designer.Designer
                     p.X = value;
                     double.TryParse(strTop, out value);
                     p.Y = value;
-                    ((IWF11Element)wf11Element).ShowShadow(p, WF11PointType.Excursion, ((IWF11Element)wf11Element));
-                    ((IWF11Element)wf11Element).ShowMe(p, ((IWF11Element)wf11Element));
+                    ((IWF11Element)wf11Element).ShowShadow(p, WF11PointType.Excursion, wf11Element);
+                    ((IWF11Element)wf11Element).ShowMe(p, wf11Element);
                 }
                 else
                 {
@@ -1365,7 +1365,7 @@ namespace Workflow11.Designer.Designer
                     _selectArea.Fill = brush;
                     _selectArea.Opacity = 0.2;
                     brush = new SolidColorBrush();
-                    brush.Color = Color.FromArgb(255, 0, 0, 0);
+                    brush.Color = Colors.Black;
                     _selectArea.Stroke = brush;
                     _selectArea.StrokeMiterLimit = 2;
 

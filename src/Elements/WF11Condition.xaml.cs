@@ -32,7 +32,7 @@ namespace Workflow11.Designer.Elements
 
         /// <summary>
         /// Drag bounds checked by CheckPoint; all stay 0 when the parameterless constructor is
-        /// used, so no drag target passes the check.
+        /// used, so only a top-left of exactly (0,0) passes the check.
         /// </summary>
         private double _CanvasLeft = 0;
         private double _CanvasWidth = 0;
@@ -60,8 +60,8 @@ namespace Workflow11.Designer.Elements
         {
             get
             {
-                // Created lazily, so the getter never returns null unless null was assigned
-                // through the setter.
+                // Created lazily, so the getter never returns null; after null is assigned
+                // through the setter the next read creates a new one.
                 if (_wf11ConditionProperty == null) _wf11ConditionProperty = new WF11ConditionProperty();
                 return _wf11ConditionProperty;
             }

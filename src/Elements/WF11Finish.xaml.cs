@@ -287,15 +287,15 @@ namespace Workflow11.Designer.Elements
         /// </summary>
         public bool IsInside(Point point, double x, double y)
         {
-            Point Left = new Point(Location.X, Location.Y);
-            Point Top = new Point(Location.X + wf11Shape.Width, Location.Y);
-            Point Right = new Point(Location.X, Location.Y + wf11Shape.Height);
-            Point Bottom = new Point(Location.X + wf11Shape.Width, Location.Y + wf11Shape.Height);
+            Point left_TopPoint = new Point(Location.X, Location.Y);
+            Point right_TopPoint = new Point(Location.X + wf11Shape.Width, Location.Y);
+            Point left_BottomPoint = new Point(Location.X, Location.Y + wf11Shape.Height);
+            Point right_BottomPoint = new Point(Location.X + wf11Shape.Width, Location.Y + wf11Shape.Height);
 
-            if ((Bottom.X >= point.X) && (Bottom.Y >= point.Y) &&
-                 (Right.X <= point.X + x) && (Right.Y >= point.Y) &&
-                 (Top.X >= point.X) && (Top.Y <= point.Y + y) &&
-                 (Left.X <= point.X + x) && (Left.Y <= point.Y + y))
+            if ((right_BottomPoint.X >= point.X) && (right_BottomPoint.Y >= point.Y) &&
+                 (left_BottomPoint.X <= point.X + x) && (left_BottomPoint.Y >= point.Y) &&
+                 (right_TopPoint.X >= point.X) && (right_TopPoint.Y <= point.Y + y) &&
+                 (left_TopPoint.X <= point.X + x) && (left_TopPoint.Y <= point.Y + y))
             {
                 return true;
             }
@@ -420,10 +420,7 @@ namespace Workflow11.Designer.Elements
         {
             bool isInside = false;
 
-            double Width = wf11Shape.Width;
-            double Height = wf11Shape.Height;
-
-            if ((Location.X < point.X) && (point.X < (Location.X + Width)) && (Location.Y < point.Y) && (point.Y < (Location.Y + Height)))
+            if ((Location.X < point.X) && (point.X < (Location.X + wf11Shape.Width)) && (Location.Y < point.Y) && (point.Y < (Location.Y + wf11Shape.Height)))
             {
                 isInside = true;
             }
@@ -537,7 +534,7 @@ namespace Workflow11.Designer.Elements
         {           
             // When the element itself is dragging, every attached line is redrawn against the
             // shadow. Otherwise only lines whose far end is unattached are redrawn here.
-            if (sender == (object)this)
+            if (sender == this)
             {
                 if (BeginWF11Lines.Count != 0)
                 {
@@ -621,7 +618,7 @@ namespace Workflow11.Designer.Elements
         {
             // This follows the same rules as ShowWF11LineShadow, but it uses the inset hotspots of
             // the real shape and calls ShowMe on the line.
-            if (sender == (object)this)
+            if (sender == this)
             {
                 if (BeginWF11Lines.Count != 0)
                 {

@@ -416,7 +416,7 @@ namespace Workflow11.Designer.Elements
         public UIElement Clone()
         {
             WF11Line tmpElement = new WF11Line(_CanvasLeft, _CanvasTop, _CanvasWidth, _CanvasHeight);
-            ((IWF11Element)tmpElement).Container = this.Container;
+            tmpElement.Container = this.Container;
 
             PointCollection points = wf11Shape.GetPloyline(wf11Shape.GetMe(), new Point(0, 0), new Point(10, 10));
             tmpElement.ShowShadow(points);
