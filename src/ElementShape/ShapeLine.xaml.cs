@@ -633,8 +633,7 @@ namespace Workflow11.Designer.ElementShape
                         plShadow.Points = GetPloyline(P1, P2);
                         break;
                     case LineMoveType.Center:
-                        Point pC = e.GetPosition(UIContainer);
-                        plShadow.Points = GetPloyline(pC);
+                        plShadow.Points = GetPloyline(e.GetPosition(UIContainer));
                         break;
                     case LineMoveType.End:
                         P1 = new Point(Canvas.GetLeft(ellipseBegin) + ellipseBegin.Width / 2, Canvas.GetTop(ellipseBegin) + ellipseBegin.Height / 2);

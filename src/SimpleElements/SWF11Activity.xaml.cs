@@ -36,7 +36,7 @@ namespace Workflow11.Designer.SimpleElements
         {
             InitializeComponent();
             wf11Shape.SetUnFocus();
-            ((IWF11Shape)wf11Shape).SetTitle("活动");
+            wf11Shape.SetTitle("活动");
         }
 
         public void InitializeMe(IContainer container, Point startLocation, Canvas cnsParent,double canvasLeft,double canvasTop)
@@ -46,8 +46,8 @@ namespace Workflow11.Designer.SimpleElements
             _cnsParent = cnsParent;
             _CanvasLeft = canvasLeft;
             _CanvasTop = canvasTop;
-            _CanvasWidth = (double)cnsParent.Width;
-            _CanvasHeight = (double)cnsParent.Height;
+            _CanvasWidth = cnsParent.Width;
+            _CanvasHeight = cnsParent.Height;
         }
 
         #region ISWF11Element Members
@@ -107,7 +107,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((IWF11Shape)wf11Shape).Fill(Colors.Blue, 0.8);
+                wf11Shape.Fill(Colors.Blue, 0.8);
                 element.Cursor = Cursors.Hand;
             }
         }
@@ -119,7 +119,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((IWF11Shape)wf11Shape).Fill(Colors.White, 1);
+                    wf11Shape.Fill(Colors.White, 1);
                     element.Cursor = Cursors.Arrow;
                 }
             }
@@ -131,7 +131,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((IWF11Shape)wf11Shape).Fill(Colors.Blue, 0.8);
+                wf11Shape.Fill(Colors.Blue, 0.8);
                 mousePosition = e.GetPosition(_cnsParent);
                 originalPosition = e.GetPosition(null);
                 // Grab offset inside the shape, so the shadow keeps the same point under the
@@ -171,7 +171,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((IWF11Shape)wf11Shape).Fill(Colors.White, 1);
+                    wf11Shape.Fill(Colors.White, 1);
                     element.Cursor = Cursors.Arrow;
                     element.ReleaseMouseCapture();
                 }
@@ -191,8 +191,7 @@ namespace Workflow11.Designer.SimpleElements
                 // Puts the shadow back behind the palette shape after a drag.
                 if (e.GetPosition(null) != originalPosition)
                 {
-                    Point point = GetMe();
-                    ShowShadow(point, WF11PointType.Precision);
+                    ShowShadow(GetMe(), WF11PointType.Precision);
                 }
                 trackingPointMouseMove = false;
             }

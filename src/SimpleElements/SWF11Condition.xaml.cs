@@ -39,7 +39,7 @@ namespace Workflow11.Designer.SimpleElements
         {
             InitializeComponent();
             wf11Shape.SetUnFocus();
-            ((IWF11Shape)wf11Shape).SetTitle("条件");
+            wf11Shape.SetTitle("条件");
         }
 
         public void InitializeMe(IContainer container, Point startLocation, Canvas cnsParent,double canvasLeft,double canvasTop)
@@ -49,8 +49,8 @@ namespace Workflow11.Designer.SimpleElements
             _cnsParent = cnsParent;
             _CanvasLeft = canvasLeft;
             _CanvasTop = canvasTop;
-            _CanvasWidth = (double)cnsParent.Width;
-            _CanvasHeight = (double)cnsParent.Height;
+            _CanvasWidth = cnsParent.Width;
+            _CanvasHeight = cnsParent.Height;
         }
 
         #region ISWF11Element Members
@@ -112,7 +112,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((IWF11Shape)wf11Shape).Fill(Colors.Blue, 0.8);
+                wf11Shape.Fill(Colors.Blue, 0.8);
                 element.Cursor = Cursors.Hand;
             }
         }
@@ -124,7 +124,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((IWF11Shape)wf11Shape).Fill(Colors.White, 1);
+                    wf11Shape.Fill(Colors.White, 1);
                     element.Cursor = Cursors.Arrow;
                 }
             }
@@ -136,7 +136,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((IWF11Shape)wf11Shape).Fill(Colors.Blue, 0.8);
+                wf11Shape.Fill(Colors.Blue, 0.8);
                 mousePosition = e.GetPosition(_cnsParent);
                 originalPosition = e.GetPosition(null);
                 // Grab offset inside the shape, so the shadow keeps the same point under the
@@ -176,7 +176,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((IWF11Shape)wf11Shape).Fill(Colors.White, 1);
+                    wf11Shape.Fill(Colors.White, 1);
                     element.Cursor = Cursors.Arrow;
                     element.ReleaseMouseCapture();
                 }
@@ -196,8 +196,7 @@ namespace Workflow11.Designer.SimpleElements
                 // Puts the shadow back behind the palette shape after a drag.
                 if (e.GetPosition(null) != originalPosition)
                 {
-                    Point point = GetMe();
-                    ShowShadow(point, WF11PointType.Precision);
+                    ShowShadow(GetMe(), WF11PointType.Precision);
                 }
                 trackingPointMouseMove = false;
             }

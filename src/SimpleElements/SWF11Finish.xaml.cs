@@ -107,7 +107,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((ElementShape.IWF11Shape)this.wf11Shape).Fill(Colors.Blue,0.8);
+                this.wf11Shape.Fill(Colors.Blue,0.8);
                 element.Cursor = Cursors.Hand;
             }
         }
@@ -121,7 +121,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((ElementShape.IWF11Shape)this.wf11Shape).Fill(Colors.Red,1);
+                    this.wf11Shape.Fill(Colors.Red,1);
                     element.Cursor = Cursors.Arrow;
                 }
             }
@@ -134,7 +134,7 @@ namespace Workflow11.Designer.SimpleElements
             FrameworkElement element = e.OriginalSource as FrameworkElement;
             if (element != null)
             {
-                ((ElementShape.IWF11Shape)this.wf11Shape).Fill(Colors.Blue, 0.8);
+                this.wf11Shape.Fill(Colors.Blue, 0.8);
                 mousePosition = e.GetPosition(this._cnsParent);
                 originalPosition = e.GetPosition(null);
                 // Grab offset inside the shape, which ShowShadow uses to move the shadow with the
@@ -176,7 +176,7 @@ namespace Workflow11.Designer.SimpleElements
                 FrameworkElement element = e.OriginalSource as FrameworkElement;
                 if (element != null)
                 {
-                    ((ElementShape.IWF11Shape)this.wf11Shape).Fill(Colors.Red,1);
+                    this.wf11Shape.Fill(Colors.Red,1);
                     element.Cursor = Cursors.Arrow;
                     element.ReleaseMouseCapture();
                 }
@@ -195,8 +195,7 @@ namespace Workflow11.Designer.SimpleElements
                 // Puts the shadow back at its resting place beside the shape when the drag ends.
                 if (e.GetPosition(null)!=this.originalPosition)
                 {
-                    Point point = GetMe();
-                    ShowShadow(point, Elements.WF11PointType.Precision);
+                    ShowShadow(GetMe(), Elements.WF11PointType.Precision);
                 } 
                 this.trackingPointMouseMove = false;
             }

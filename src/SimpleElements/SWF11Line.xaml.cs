@@ -72,8 +72,8 @@ namespace Workflow11.Designer.SimpleElements
             _cnsParent = cnsParent;
             _CanvasLeft = canvasLeft;
             _CanvasTop = canvasTop;
-            _CanvasWidth = (double)cnsParent.Width;
-            _CanvasHeight = (double)cnsParent.Height;
+            _CanvasWidth = cnsParent.Width;
+            _CanvasHeight = cnsParent.Height;
         }
 
         #region ISWF11Element Members
@@ -386,7 +386,7 @@ namespace Workflow11.Designer.SimpleElements
                 {
                     ((IWF11Element)BeginWF11Element).SetUnFocus();
                 }
-                BeginWF11Element = (UIElement)_container.GetWF11ElementByPoint(points[0]);
+                BeginWF11Element = _container.GetWF11ElementByPoint(points[0]);
                 if (BeginWF11Element != null)
                 {
                     // An element that already has its maximum outgoing lines is not offered as the
@@ -400,7 +400,7 @@ namespace Workflow11.Designer.SimpleElements
                 {
                     ((IWF11Element)EndWF11Element).SetUnFocus();
                 }
-                EndWF11Element = (UIElement)_container.GetWF11ElementByPoint(points[3]);
+                EndWF11Element = _container.GetWF11ElementByPoint(points[3]);
                 if (EndWF11Element != null)
                 {
                     // Likewise, the end element must still accept incoming lines.
@@ -483,8 +483,7 @@ namespace Workflow11.Designer.SimpleElements
                 // Resets the palette shadow to the drawn line.
                 if (e.GetPosition(null) != originalPosition)
                 {
-                    PointCollection points = GetMe();
-                    ShowShadow(points);
+                    ShowShadow(GetMe());
                 }
                 trackingPointMouseMove = false;
             }

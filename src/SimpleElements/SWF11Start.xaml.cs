@@ -220,8 +220,7 @@ namespace Workflow11.Designer.SimpleElements
                 // Puts the shadow back at its resting spot under the palette shape after a drag.
                 if (e.GetPosition(null) != originalPosition)
                 {
-                    Point me = GetMe();
-                    ShowShadow(me, WF11PointType.Precision);
+                    ShowShadow(GetMe(), WF11PointType.Precision);
                 }
                 trackingPointMouseMove = false;
             }
