@@ -81,11 +81,8 @@ namespace Workflow11.Designer.SelectDialog
             }
             set
             {
-                bool? shouldInstall = value;
-                bool? current = this._shouldInstall;
-                // A nullable flag changes only when both the value and its presence differ; null
-                // and false are told apart, so going from null to false still raises the event.
-                if (shouldInstall.GetValueOrDefault() == current.GetValueOrDefault() && shouldInstall.HasValue == current.HasValue)
+                // Null and false are told apart, so going from null to false still raises the event.
+                if (value == this._shouldInstall)
                     return;
                 this._shouldInstall = value;
                 this.OnPropertyChanged("ShouldInstall");

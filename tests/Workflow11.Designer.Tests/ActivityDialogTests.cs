@@ -7,7 +7,7 @@ using Xunit;
 namespace Workflow11.Designer.Tests
 {
     /// <summary>
-    /// Issue 7: the approver dialog (CWActivityApprover) and the action dialog (CWActivityAction),
+    /// The approver dialog (CWActivityApprover) and the action dialog (CWActivityAction),
     /// opened from the activity panel of 新建活动1, which two lines link to 新建活动2 and 新建活动3.
     /// </summary>
     public class ActivityDialogTests

@@ -10,7 +10,7 @@ using Xunit;
 namespace Workflow11.Designer.Tests
 {
     /// <summary>
-    /// Issue 6: a condition dropped from the palette, linked by two lines to two activities, its
+    /// A condition dropped from the palette, linked by two lines to two activities, its
     /// panel and its condition dialog.
     /// </summary>
     public class ConditionTests

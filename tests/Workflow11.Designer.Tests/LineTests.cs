@@ -10,7 +10,7 @@ using Xunit;
 namespace Workflow11.Designer.Tests
 {
     /// <summary>
-    /// Issue 5: lines dropped from the palette, linked to a Start and a Finish by their handles,
+    /// Lines dropped from the palette, linked to a Start and a Finish by their handles,
     /// following, refused, unlinked, reshaped and moved.
     /// </summary>
     public class LineTests

@@ -8,7 +8,7 @@ using Xunit;
 namespace Workflow11.Designer.Tests
 {
     /// <summary>
-    /// Issue 8: the selection dialogs opened from the approver dialog of a dropped activity, and
+    /// The selection dialogs opened from the approver dialog of a dropped activity, and
     /// the data they read from Resources/*.xml.
     /// </summary>
     public class SelectDialogTests

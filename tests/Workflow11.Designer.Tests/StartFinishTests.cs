@@ -10,7 +10,7 @@ using Xunit;
 namespace Workflow11.Designer.Tests
 {
     /// <summary>
-    /// Issue 3: Start and Finish placed from the palette, selected, moved and shown in their panels.
+    /// Start and Finish placed from the palette, selected, moved and shown in their panels.
     /// </summary>
     public class StartFinishTests
     {
